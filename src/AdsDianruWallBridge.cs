@@ -1,0 +1,9 @@
+/*
+ * Declares an empty MonoBehaviour with no fields or methods.
+ */
+using UnityEngine;
+
+
+public class AdsDianruWallBridge : MonoBehaviour {
+
+}

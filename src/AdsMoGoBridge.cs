@@ -1,0 +1,7 @@
+/*
+ * Declares an empty plain class, not a component, with no members.
+ */
+using UnityEngine;
+
+public class AdsMoGoBridge {
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+
+public class BackdropInfo : MonoBehaviour
+{
+	public int size = 0;
+}

@@ -1,0 +1,47 @@
+using System;
+
+using Protocols.Util;
+
+namespace Protocols
+{
+    public class ReportOrder : Protocol
+    {
+        public ReportOrder(int type)
+            : base(type)
+        { }
+
+        public ReportOrder()
+            : this(IDPay.ReportOrder)
+        {
+
+        }
+
+        public Int64 userId;
+
+        public int commodityId { get; set; }
+
+        public float totalFee { get; set; }
+
+        public int platform { get; set; }
+
+
+        public override BinaryOutputStream Serialize(BinaryOutputStream output)
+        {
+            output.WriteLong(userId);
+            output.WriteInt(commodityId);
+            output.WriteFloat(totalFee);
+            output.WriteInt(platform);
+            return output;
+        }
+
+        public override BinaryInputStream Deserialize(BinaryInputStream input)
+        {
+            userId = input.ReadLong();
+            commodityId = input.ReadInt();
+            totalFee = input.ReadFloat();
+            platform = input.ReadInt();
+
+            return input;
+        }
+    }
+}
