@@ -21,6 +21,10 @@ namespace Protocols
         public override BinaryOutputStream Serialize(BinaryOutputStream output)
         {
             output.WriteShort(retcode);
+            if (retcode == 0)
+            {
+                output.WriteList(listGift);
+            }
 
             return output;
         }

@@ -41,6 +41,10 @@ namespace Protocols
             _protocolDictionary.Add(IDChallenge.CHALLENGE_RE, typeof(ChallengeRe));
             _protocolDictionary.Add(IDGame.SAVE_ROLE_RE, typeof(SaveRoleRe));
             _protocolDictionary.Add(IDGame.GET_ROLE_RE, typeof(GetRoleRe));
+            _protocolDictionary.Add(IDGame.GET_RANK, typeof(GetRank));
+            _protocolDictionary.Add(IDGame.GET_RANK_RE, typeof(GetRankRe));
+            _protocolDictionary.Add(IDProtocol.ACTIVITY_CODE_VERIFY, typeof(ActivityCodeVerify));
+            _protocolDictionary.Add(IDProtocol.ACTIVITY_CODE_VERIFY_RE, typeof(ActivityCodeVerifyRe));
             #endregion
 
             #region 支付
