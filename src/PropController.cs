@@ -1,5 +1,6 @@
 using UnityEngine;
 using PathologicalGames;
+using Tools;
 
 public class PropController : MonoBehaviour {
 
@@ -235,7 +236,7 @@ public class PropController : MonoBehaviour {
 			if(_playerController == GameManager.instance.GetLeftPlayer())
 			{
 				int itemId = 503;
-				int charType = ItemManager.Instance.GetItemById(GameAttribute.instance.leftId).type;
+				ItemType charType = ItemManager.Instance.GetItemById(GameAttribute.instance.leftId).type;
 				if(charType == ItemType.FEMALE)
 				{
 					itemId = 502;
@@ -252,7 +253,7 @@ public class PropController : MonoBehaviour {
 				}
 			}else{
 				int itemId = 503;
-				int charType = ItemManager.Instance.GetItemById(GameAttribute.instance.rightId).type;
+				ItemType charType = ItemManager.Instance.GetItemById(GameAttribute.instance.rightId).type;
 				if(charType == ItemType.FEMALE)
 				{
 					itemId = 502;
