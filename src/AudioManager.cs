@@ -40,8 +40,8 @@ public class AudioManager : MonoBehaviour {
 
     void Start () {
         instance = this;
-        isMusicEnable = UISettingContainer.CheckMusic();
-        isSoundEnable = UISettingContainer.CheckSound();
+        isMusicEnable = UISettingContainer_0.CheckMusic();
+        isSoundEnable = UISettingContainer_0.CheckSound();
         DontDestroyOnLoad(this);
         SceneManager.sceneLoaded += OnSceneLoaded;
     }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Tools;
 
 public class GameStateManager
 {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using Tools;
 
 [RequireComponent(typeof(CharacterController))]
 public class PlayerController : MonoBehaviour {
