@@ -528,7 +528,6 @@ namespace UnityEngine
             var op = pendingLoad;
             pendingScene = null;
             pendingLoad = null;
-            Resources.given.Clear();
             foreach (var g in objects.ToArray()) if (g.transform.parent == null && !g.keepOnLoad) DestroyNow(g);
             Application.loadedLevelName = name;
             if (op != null) op.isDone = true;
