@@ -18,8 +18,9 @@ public class User {
     public Protocols.LoginRe userInfo;
     public string userName;
 
-    // The reward is still to be taken while the server day (ms / ONE_DAY, as the reward screens count it) is not the saved LoginLastDay.
+    // The reward is still to be taken while the server day (ms / ONE_DAY, as the reward screens count it) is not the saved LoginLastDay;
+    // before the login answer (HomeController.Start) there is no server day yet, and DoLogin asks again.
     public bool CheckLoginReward() {
-        return PlayerPrefs.GetInt(Config.LoginLastDay, -1) != (int)(userInfo.currentServerTime / Config.ONE_DAY);
+        return userInfo != null && PlayerPrefs.GetInt(Config.LoginLastDay, -1) != (int)(userInfo.currentServerTime / Config.ONE_DAY);
     }
 }
