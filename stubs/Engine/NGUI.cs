@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
+// Serializable as in the plug-in, so a clone's delegates point at the clone's components.
+[System.Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();

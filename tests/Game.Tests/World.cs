@@ -34,12 +34,15 @@ public static class World
         Resources.Give("Prefabs/UI/AlertUI", alert);
     }
 
-    // A fresh world with GameAttribute started as the first scene starts it.
+    // A fresh world with GameAttribute started as the first scene starts it, once its sign-in has
+    // answered (without the server stand-in, the net_error alert is then shown).
     public static GameAttribute Started()
     {
         Fresh();
         GameAttribute game = new GameObject("GameAttribute").AddComponent<GameAttribute>();
-        EngineLoop.Frame();
+        bool answered = false;
+        LoginManager.Instance.AddDelegateLogin(code => answered = true);
+        EngineLoop.RunUntil(() => answered);
         EngineLoop.Frame();
         return game;
     }
