@@ -419,7 +419,7 @@ public class GameManager : MonoBehaviour {
         }
 
         //get camera
-        CameraFollow cameraFollow = Camera.main.transform.GetComponent<CameraFollow>();
+        cameraFollow = Camera.main.transform.GetComponent<CameraFollow>();
 
         if (GameAttribute.instance.isSinglePlay || GameAttribute.instance.isRewardScene)
         {

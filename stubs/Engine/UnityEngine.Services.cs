@@ -134,7 +134,9 @@ namespace UnityEngine
             var file = Directory.Exists(dir) ? Directory.GetFiles(dir, name + ".*").FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == name) : null;
             return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = name };
         }
-        public static T[] LoadAll<T>(string path) where T : Object => new T[0];
+        // The assets given in the folder; for a component type, that component of each given prefab.
+        public static T[] LoadAll<T>(string path) where T : Object => given.Where(a => Path.GetDirectoryName(a.Key) == path)
+            .Select(a => a.Value as T ?? (a.Value as GameObject)?.GetComponent<T>()).Where(a => a != null).ToArray();
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true };
     }
 
