@@ -482,8 +482,8 @@ namespace UnityEngine
                     WaitForEndOfFrame _ => phase == End && c.tick < tick,
                     WaitForFixedUpdate _ => phase == Fixed && c.tick < tick,
                     Coroutine n => n.done,
-                    WWW w => phase == Update && w.isDone,
-                    AsyncOperation a => phase == Update && a.isDone,
+                    WWW w => phase == Update && c.frame < frame && w.isDone,
+                    AsyncOperation a => phase == Update && c.frame < frame && a.isDone,
                     WaitForSeconds _ => phase == Update && c.frame < frame && Time.time >= c.until,
                     _ => phase == Update && c.frame < frame,
                 };

@@ -3,6 +3,7 @@
 using Tools;
 using UnityEngine;
 using Xunit;
+using static World;
 
 public class GameEndTests : System.IDisposable
 {
@@ -28,8 +29,8 @@ public class GameEndTests : System.IDisposable
         {
             GameObject player = new GameObject("Player_" + id);
             player.AddComponent<Animator>();
-            player.AddComponent<PlayerController>().shadow = HomeTests.Child(player, "Shadow").transform;
-            HomeTests.Child(player, "Body").AddComponent<MeshRenderer>();
+            player.AddComponent<PlayerController>().shadow = Child(player, "Shadow").transform;
+            Child(player, "Body").AddComponent<MeshRenderer>();
             Resources.Give("Prefabs/Player/Player_" + id, player);
             GameObject model = new GameObject("UI_Player2_" + id);
             model.AddComponent<Animator>();
@@ -40,25 +41,25 @@ public class GameEndTests : System.IDisposable
         root.AddComponent<UIPanel>();
         root.AddComponent<InputController>();
         root.AddComponent<ScreenObstacleManager>().uiRoot = root.AddComponent<UIRoot>();
-        HomeTests.Child(root, "Camera").AddComponent<Camera>();
-        UIGameRunController run = HomeTests.Child(root, "RunUI").AddComponent<UIGameRunController>();
-        run.reward = HomeTests.Child(run.gameObject, "Reward");
+        Child(root, "Camera").AddComponent<Camera>();
+        UIGameRunController run = Child(root, "RunUI").AddComponent<UIGameRunController>();
+        run.reward = Child(run.gameObject, "Reward");
         run.reward.AddComponent<UIButton>();
-        GameObject bar = HomeTests.Child(run.reward, "Bar");
-        for (int i = 1; i <= 10; i++) HomeTests.Child(bar, string.Format("Value{0:00}", i));
-        HomeTests.Wire(run);
+        GameObject bar = Child(run.reward, "Bar");
+        for (int i = 1; i <= 10; i++) Child(bar, string.Format("Value{0:00}", i));
+        Wired(run);
         manager = new GameObject("GameManager").AddComponent<GameManager>();
         (manager.GetComponent<GUIController>().rootUI, manager.GetComponent<GUIController>().runUIController) = (root, run);
 
         UIGameEndController end = new GameObject("EndUI").AddComponent<UIGameEndController>();
-        UIShareController share = HomeTests.Child(end.gameObject, "panelShare").AddComponent<UIShareController>();
+        UIShareController share = Child(end.gameObject, "panelShare").AddComponent<UIShareController>();
         share.panelShare = end.panelShare = share.gameObject;
-        HomeTests.Wire(share);
+        Wired(share);
         share.gameObject.SetActive(false);
-        HomeTests.Wire(end);
+        Wired(end);
         Resources.Give("Prefabs/UI/EndUI", end.gameObject);
         UIGameStatsController stats = new GameObject("StatsUI").AddComponent<UIGameStatsController>();
-        HomeTests.Wire(stats);
+        Wired(stats);
         (stats.leftPlayer, stats.rightPlayer) = (null, null);
         stats.panelCheer.SetActive(false);
         Resources.Give("Prefabs/UI/StatsUI", stats.gameObject);

@@ -3,30 +3,13 @@
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static World;
 
 public class HomeTests
 {
     HomeController home;
     GameAttribute game;
     AudioManager audio;
-
-    internal static GameObject Child(GameObject parent, string name)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent.transform;
-        return child;
-    }
-
-    // Each widget field still empty gets a child holding that component, as the inspector links them.
-    internal static void Wire(MonoBehaviour owner)
-    {
-        foreach (FieldInfo f in owner.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-            if (f.GetValue(owner) == null && (f.FieldType == typeof(GameObject) || f.FieldType.IsSubclassOf(typeof(Component))))
-            {
-                GameObject g = Child(owner.gameObject, f.Name);
-                f.SetValue(owner, f.FieldType == typeof(GameObject) ? g : f.FieldType == typeof(Transform) ? g.transform : g.AddComponent(f.FieldType));
-            }
-    }
 
     // GameAttribute started with no server (the network-error alert closed) and the first scene's audio manager.
     internal static AudioManager Offline()
@@ -91,7 +74,7 @@ public class HomeTests
             }
             typeof(HomeController).GetField(side + "SkinContainer").SetValue(home, skins);
         }
-        Wire(home);
+        Wired(home);
         home.leftTip.AddComponent<TweenAlpha>();
         home.rightTip.AddComponent<TweenAlpha>();
         foreach (GameObject b in new[] { home.leftSkinBtn, home.rightSkinBtn })
@@ -172,9 +155,9 @@ public class HomeTests
             sound.toggles[i] = Child(tabs.container[0], "Toggle_" + i).AddComponent<UIToggle>();
             sound.toggles[i].onChange.Add(new EventDelegate(sound, "OnToggleChanged"));
         }
-        Wire(tabs.container[1].AddComponent<UISettingContainer_1>());
+        Wired(tabs.container[1].AddComponent<UISettingContainer_1>());
         tabs.container[1].transform.Find("scrollView").gameObject.AddComponent<UIPanel>();
-        Wire(tabs.container[2].AddComponent<UISettingContainer_2>());
+        Wired(tabs.container[2].AddComponent<UISettingContainer_2>());
         Resources.Give("Prefabs/UI/SettingUI", prefab);
         Settle();
 

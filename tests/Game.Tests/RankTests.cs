@@ -7,6 +7,7 @@ using Protocols;
 using Protocols.Util;
 using UnityEngine;
 using Xunit;
+using static World;
 
 public class RankTests : IDisposable
 {
@@ -36,13 +37,6 @@ public class RankTests : IDisposable
         BinaryInputStream input = new BinaryInputStream(client.PostAsync(url, new ByteArrayContent(output.ToBytes())).Result.Content.ReadAsByteArrayAsync().Result);
         input.ReadInt();
         return input;
-    }
-
-    static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent.transform;
-        return child.AddComponent<T>();
     }
 
     // A rank cell as its prefab holds it.

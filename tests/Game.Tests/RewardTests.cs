@@ -2,6 +2,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static World;
 
 public class RewardTests : IDisposable
 {
@@ -30,13 +31,6 @@ public class RewardTests : IDisposable
         (cell.check, cell.mask) = (Child<Transform>(day, "check").gameObject, Child<Transform>(day, "mask").gameObject);
         Resources.Give("Prefabs/UI/LoginRewardItem", day);
         return game;
-    }
-
-    static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent.transform;
-        return child.GetComponent<T>() ?? child.AddComponent<T>();
     }
 
     // The gift alert shown, confirmed as the player would; null when none is shown.

@@ -6,6 +6,7 @@ using PathologicalGames;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static World;
 
 public class RunTests : IDisposable
 {
@@ -19,28 +20,9 @@ public class RunTests : IDisposable
         if (scene.name == "Game") Scene();
     }
 
-    public static GameObject Child(GameObject parent, string name = "")
-    {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent.transform;
-        return child;
-    }
-
     public static T Add<T>(GameObject parent, string name = "") where T : Component
     {
         return Child(parent, name).AddComponent<T>();
-    }
-
-    // Wires each empty object or component field to a new child, as the inspector wires a scene or prefab.
-    public static T Wired<T>(T c) where T : Component
-    {
-        foreach (FieldInfo f in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance))
-            if (f.GetValue(c) == null && (f.FieldType == typeof(GameObject) || f.FieldType.IsSubclassOf(typeof(Component))))
-            {
-                GameObject child = Child(c.gameObject, f.Name);
-                f.SetValue(c, f.FieldType == typeof(GameObject) ? child : f.FieldType == typeof(Transform) ? child.transform : child.AddComponent(f.FieldType));
-            }
-        return c;
     }
 
     // A prefab asset: an object with the component, given at its path, out of the scene.

@@ -2,16 +2,10 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static World;
 
 public class ShopTests
 {
-    static GameObject Child(GameObject parent, string name)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent.transform;
-        return child;
-    }
-
     // A button wired to a handler as the inspector wires it.
     static UIButton Button(GameObject parent, string name, MonoBehaviour target, string method)
     {

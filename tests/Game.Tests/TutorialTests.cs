@@ -4,6 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static World;
 
 public class TutorialTests : IDisposable
 {
@@ -15,12 +16,12 @@ public class TutorialTests : IDisposable
 
     static void LoadScene(Scene scene, LoadSceneMode mode)
     {
-        if (scene.name == "LoadScene") RunTests.Wired(new GameObject("Loading").AddComponent<LoadSceneController>());
+        if (scene.name == "LoadScene") Wired(new GameObject("Loading").AddComponent<LoadSceneController>());
     }
 
     static GameObject Gesture(string name)
     {
-        SlideGestureController slide = RunTests.Wired(new GameObject(name).AddComponent<SlideGestureController>());
+        SlideGestureController slide = Wired(new GameObject(name).AddComponent<SlideGestureController>());
         Resources.Give("Prefabs/Tutorial/" + name, slide.gameObject);
         return slide.gameObject;
     }

@@ -2,6 +2,7 @@
 // is one world), a fresh world for each test, and the alert prefab a handler instantiates.
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
@@ -47,11 +48,34 @@ public static class World
         return game;
     }
 
-    public static UILabel Label(GameObject parent, string name)
+    public static GameObject Child(GameObject parent, string name = "")
     {
         GameObject child = new GameObject(name);
         child.transform.parent = parent.transform;
-        return child.AddComponent<UILabel>();
+        return child;
+    }
+
+    public static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        GameObject child = Child(parent, name);
+        return child.GetComponent<T>() ?? child.AddComponent<T>();
+    }
+
+    public static UILabel Label(GameObject parent, string name)
+    {
+        return Child<UILabel>(parent, name);
+    }
+
+    // Wires each empty object or component field to a new child, as the inspector wires a scene or prefab.
+    public static T Wired<T>(T c) where T : Component
+    {
+        foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            if (f.GetValue(c) == null && (f.FieldType == typeof(GameObject) || f.FieldType.IsSubclassOf(typeof(Component))))
+            {
+                GameObject child = Child(c.gameObject, f.Name);
+                f.SetValue(c, f.FieldType == typeof(GameObject) ? child : f.FieldType == typeof(Transform) ? child.transform : child.AddComponent(f.FieldType));
+            }
+        return c;
     }
 
     // The text of the alert last shown, or null when none is shown.
