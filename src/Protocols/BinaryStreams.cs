@@ -93,11 +93,6 @@ namespace Protocols.Util
         {
             return stream.ToArray();
         }
-
-        public void Close()
-        {
-            stream.Close();
-        }
     }
 
     public class BinaryInputStream

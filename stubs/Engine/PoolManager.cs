@@ -9,19 +9,8 @@ namespace PathologicalGames
 		public static readonly SpawnPoolsDict Pools = new SpawnPoolsDict();
 	}
 
-	// A pool named but not yet in the scene is created on first use, empty.
-	public class SpawnPoolsDict : Dictionary<string, SpawnPool>
-	{
-		public new SpawnPool this[string poolName]
-		{
-			get
-			{
-				SpawnPool pool;
-				return TryGetValue(poolName, out pool) ? pool : new GameObject(poolName).AddComponent<SpawnPool>();
-			}
-			set { base[poolName] = value; }
-		}
-	}
+	// The pools in the scene by name; a name with no pool fails (KeyNotFoundException).
+	public class SpawnPoolsDict : Dictionary<string, SpawnPool> { }
 
 	public class PrefabPool
 	{

@@ -110,7 +110,6 @@ namespace UnityEngine
     {
         // Only text assets are files here (the output's Resources folder); prefabs, textures and sounds are missing assets.
         public static Object Load(string path) => Load(path, typeof(Object));
-        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         // Stand-in only: what a test or the start gives in place of the engine asset at a path; Reset forgets it.
         internal static readonly Dictionary<string, Object> given = new Dictionary<string, Object>();
         public static void Give(string path, Object asset)
@@ -186,7 +185,6 @@ namespace UnityEngine
         public bool isDone => done;
         public string error => done ? failure : null;
         public byte[] bytes => done ? result : new byte[0];
-        public string text => System.Text.Encoding.UTF8.GetString(bytes);
         public static string UnEscapeURL(string s) => WebUtility.UrlDecode(s);
     }
 
@@ -261,11 +259,10 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
     }
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
     public static class SceneManager
     {
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static void LoadScene(string sceneName) => Application.LoadLevel(sceneName);
         internal static void Loaded(string name) => sceneLoaded?.Invoke(new Scene { name = name }, LoadSceneMode.Single);
     }
 }

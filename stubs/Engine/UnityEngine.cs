@@ -39,7 +39,6 @@ namespace UnityEngine
         }
 
         public static Object Instantiate(Object original) => EngineLoop.Clone(original, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => EngineLoop.Clone(original, position, rotation);
         public static T Instantiate<T>(T original) where T : Object => (T)EngineLoop.Clone(original, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)EngineLoop.Clone(original, position, rotation);
         public static void Destroy(Object obj) => Destroy(obj, 0f);
@@ -139,22 +138,15 @@ namespace UnityEngine
         public bool CompareTag(string t) => gameObjectRef.CompareTag(t);
         public T GetComponent<T>() => gameObjectRef.GetComponent<T>();
         public Component GetComponent(Type type) => gameObjectRef.GetComponent(type);
-        public T[] GetComponents<T>() => gameObjectRef.GetComponents<T>();
         public Component GetComponent(string type) => gameObjectRef.GetComponent(type);
         public T GetComponentInChildren<T>() => gameObjectRef.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObjectRef.GetComponentsInChildren<T>(includeInactive);
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => gameObjectRef.GetComponentsInChildren(type, includeInactive);
         public void SendMessage(string methodName) => gameObjectRef.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => gameObjectRef.SendMessage(methodName, value);
-        public void SendMessage(string methodName, SendMessageOptions options) => gameObjectRef.SendMessage(methodName, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => gameObjectRef.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName) => gameObjectRef.BroadcastMessage(methodName);
-        public void BroadcastMessage(string methodName, object parameter) => gameObjectRef.BroadcastMessage(methodName, parameter);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => gameObjectRef.BroadcastMessage(methodName, options);
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => gameObjectRef.BroadcastMessage(methodName, parameter, options);
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentRef;
         internal readonly List<Transform> childList = new List<Transform>();
@@ -183,7 +175,6 @@ namespace UnityEngine
         public Transform root => parentRef == null ? this : parentRef.root;
         public int childCount => childList.Count;
         public Transform GetChild(int index) => childList[index];
-        public IEnumerator GetEnumerator() => childList.ToArray().GetEnumerator();
         public Transform Find(string path)
         {
             var t = this;
@@ -206,7 +197,6 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => parentRef == null ? localScale : Vector3.Scale(parentRef.lossyScale, localScale);
         public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 right => rotation * Vector3.right;
         public Vector3 TransformPoint(Vector3 p) => rotation * Vector3.Scale(lossyScale, p) + position;
         public Vector3 InverseTransformPoint(Vector3 p) => Div(Quaternion.Inverse(rotation) * (p - position), lossyScale);
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
@@ -246,8 +236,6 @@ namespace UnityEngine
             return m == null ? null : EngineLoop.StartCoroutine(this, (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }), methodName);
         }
         public void StopCoroutine(string methodName) => EngineLoop.StopCoroutines(c => c.owner == this && c.method == methodName);
-        public void StopCoroutine(IEnumerator routine) => EngineLoop.StopCoroutines(c => c.routine == routine);
-        public void StopCoroutine(Coroutine routine) => EngineLoop.StopCoroutines(c => c == routine);
         public void StopAllCoroutines() => EngineLoop.StopCoroutines(c => c.owner == this);
 
         public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0f);

@@ -223,12 +223,12 @@ namespace GameServer
             };
         }
 
-        // A null or blank name (the " " GetRole sends) asks for the name held; "" or anything but 1-12 letters, digits, '_' or '-' is illegal.
+        // The name " " (what GetRole sends) asks for the name held; any other name but 1-12 letters, digits, '_' or '-' is illegal.
         private static SaveRoleRe SaveRole(SaveRole save)
         {
             SaveRoleRe re = new SaveRoleRe(IDGame.SAVE_ROLE_RE) { mode = save.mode };
             string name = save.userName;
-            bool none = name == null || (name.Length > 0 && name.Trim().Length == 0);
+            bool none = name == " ";
             if (!Known(save.userId, out Role role))
             {
                 re.retcode = 7;
@@ -237,7 +237,7 @@ namespace GameServer
             {
                 re.retcode = 20;
             }
-            else if (!none && (name.Length == 0 || name.Length > 12 || !name.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '-')))
+            else if (!none && (string.IsNullOrEmpty(name) || name.Length > 12 || !name.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '-')))
             {
                 re.retcode = 22;
             }

@@ -37,6 +37,7 @@ public class GameEndTests : System.IDisposable
             Resources.Give("Prefabs/UI/UI_Player2_" + id, model);
         }
         new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<CameraFollow>().gameObject.AddComponent<Camera>();
+        RunTests.Pools();
         GameObject root = new GameObject("UI Root");
         root.AddComponent<UIPanel>();
         root.AddComponent<InputController>();

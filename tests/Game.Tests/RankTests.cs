@@ -129,7 +129,7 @@ public class RankTests : IDisposable
     }
 
     [Fact]
-    public void SignsInFirstThenRefusesEmptyAndTakenNames()
+    public void SignsInFirstThenRefusesEmptyTakenAndIllegalNames()
     {
         World.Started();
         Assert.True(EngineLoop.RunUntil(() => World.Alert() != null));
@@ -156,6 +156,13 @@ public class RankTests : IDisposable
         Assert.True(EngineLoop.RunUntil(() => World.Alert() != null));
         Assert.Equal(text.error_same_name, World.Alert());
         Assert.Null(User.Instance.userName);
+        ConfirmAlert();
+        Assert.True(rank.panelInput.activeSelf);
+
+        rank.labelInput.text = "   ";
+        rank.OnInputConfirmClicked();
+        Assert.True(EngineLoop.RunUntil(() => World.Alert() != null));
+        Assert.Equal(text.error_illegal_name, World.Alert());
         ConfirmAlert();
         Assert.True(rank.panelInput.activeSelf);
     }

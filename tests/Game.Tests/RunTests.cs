@@ -65,12 +65,9 @@ public class RunTests : IDisposable
         return game;
     }
 
-    // The Game scene: camera, pools, input, the run's interface with its start shop, and the game manager.
-    public static GameManager Scene()
+    // The Game scene's pools: backdrop pieces, a coin, the chouma power-up, a moving block and the effects.
+    internal static void Pools()
     {
-        GameObject cam = new GameObject("Main Camera") { tag = "MainCamera" };
-        cam.AddComponent<Camera>();
-        cam.AddComponent<CameraFollow>().transform.position = new Vector3(0, 3, -6);
         foreach (string name in new[] { "BackdropPool", "ht_BackdropPool", "caihong_BackdropPool" })
         {
             BackdropInfo piece = Asset<BackdropInfo>("Prefabs/Piece");
@@ -85,6 +82,15 @@ public class RunTests : IDisposable
         Pool("PowerupPool", chouma);
         Pool("ObstaclePool", block);
         Pool("FxPool");
+    }
+
+    // The Game scene: camera, pools, input, the run's interface with its start shop, and the game manager.
+    public static GameManager Scene()
+    {
+        GameObject cam = new GameObject("Main Camera") { tag = "MainCamera" };
+        cam.AddComponent<Camera>();
+        cam.AddComponent<CameraFollow>().transform.position = new Vector3(0, 3, -6);
+        Pools();
         new GameObject("Input").AddComponent<InputController>();
 
         GameObject root = new GameObject("UI Root");

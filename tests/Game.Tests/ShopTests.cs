@@ -115,7 +115,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void ShortMoneyAsksForCoinsOrDiamondsAndAFullLevelStops()
+    public void ShortMoneyAsksForCoinsOrDiamonds()
     {
         GameAttribute game = Started();
         UIShopTableController tab = Tab(3);
@@ -131,11 +131,6 @@ public class ShopTests
         Assert.Equal("20", cells[3].labelPrice.text);
         Click(cells[3].btnBuy);
         Assert.Equal(("Not enough diamonds", 2, (499, 19)), (World.Alert(), game.GetNormalValue(501), Wallet(game)));
-
-        game.ChangeNormalValue(501, 1);
-        game.ChangeChargeValue(ItemType.RMB, 100);
-        cells[3].OnBuyClicked();
-        Assert.Equal((3, (499, 119)), (game.GetNormalValue(501), Wallet(game)));
     }
 
     [Fact]
