@@ -761,8 +761,8 @@ public class PlayerController : MonoBehaviour {
             case MotionType.TurnLeft:
                 if (curHash != NameHashUtil.jumpHash1 &&
                                         curHash != NameHashUtil.rollHash1 &&
-                                        curHash != NameHashUtil.jumpHash1 &&
-                                        curHash != NameHashUtil.rollHash1 &&
+                                        curHash != NameHashUtil.jumpHash2 &&
+                                        curHash != NameHashUtil.rollHash2 &&
                                         curHash != NameHashUtil.deadHash &&
                                         curHash != NameHashUtil.slipHash) {
                     return true;
@@ -771,8 +771,8 @@ public class PlayerController : MonoBehaviour {
             case MotionType.TurnRight:
                 if (curHash != NameHashUtil.jumpHash1 &&
                                         curHash != NameHashUtil.rollHash1 &&
-                                        curHash != NameHashUtil.jumpHash1 &&
-                                        curHash != NameHashUtil.rollHash1 &&
+                                        curHash != NameHashUtil.jumpHash2 &&
+                                        curHash != NameHashUtil.rollHash2 &&
                                         curHash != NameHashUtil.deadHash &&
                                         curHash != NameHashUtil.slipHash) {
                     return true;

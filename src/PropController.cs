@@ -223,6 +223,7 @@ public class PropController : MonoBehaviour {
 			return;
 		}
 		eCurOpeningPowerUpType = type;
+		GUIController.instance.StartUseOpenPowerUp(_playerController);
 		if(_playerFxController != null)
 		{
 			_playerFxController.PlayOpeningFx(type);
@@ -274,6 +275,7 @@ public class PropController : MonoBehaviour {
 	
 	public void EndOpeningPowerup(OpeningPowerUpType type)
 	{
+		GUIController.instance.EndUseOpenPowerUp(_playerController);
 		eCurOpeningPowerUpType = OpeningPowerUpType.None;
 		if(_playerFxController != null)
 		{

@@ -215,11 +215,13 @@ namespace UnityEngine
     }
     public class CharacterController : Collider
     {
-        // No physics: the motion is applied to the transform as given, touching nothing.
+        // No physics but the flat track the runners start on: a move down from above it stops at height 0, touching it.
         public CollisionFlags Move(Vector3 motion)
         {
-            transform.position += motion;
-            return CollisionFlags.None;
+            Vector3 to = transform.position + motion;
+            bool ground = motion.y < 0 && transform.position.y >= 0 && to.y <= 0;
+            transform.position = ground ? new Vector3(to.x, 0, to.z) : to;
+            return ground ? CollisionFlags.CollidedBelow : CollisionFlags.None;
         }
     }
 

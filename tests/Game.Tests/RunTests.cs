@@ -53,6 +53,7 @@ public class RunTests : IDisposable
         foreach (int id in new[] { leftId, 201 })
         {
             PlayerController player = Wired(new GameObject("Player") { tag = "Player" }.AddComponent<PlayerController>());
+            (player.gravity, player.jumpValue) = (40, 12);
             player.gameObject.AddComponent<Animator>();
             player.gameObject.AddComponent<Renderer>();
             player.gameObject.AddComponent<PlayerFxController>();
@@ -238,15 +239,63 @@ public class RunTests : IDisposable
         Assert.Equal(20f, left.GetPowerupDuration());
     }
 
+    // The runner rolls (S) until the animator picks the second roll, each roll clip ending back in the run as the animator ends it.
     [Fact]
-    public void ARollingRunnerIsNotHurt()
+    public void ALaneChangeKeepsTheSecondRollAndARollingRunnerIsNotHurt()
     {
         Game();
         PlayerController left = Running().GetLeftPlayer();
-        Input.PressKey(KeyCode.S);
+        Animator animator = left.GetComponent<Animator>();
+        for (int i = 0; i < 50 && animator.GetCurrentAnimatorStateInfo(0).nameHash != NameHashUtil.rollHash2; i++)
+        {
+            animator.Play(NameHashUtil.runHash);
+            Input.PressKey(KeyCode.S);
+            Frames(0.1f);
+        }
+        Input.PressKey(KeyCode.D);
         Frames(0.1f);
         new GameObject("Hit").AddComponent<RollHurtTrigger>().SendMessage("OnTriggerEnter", left.GetComponent<Collider>());
-        Assert.Equal((true, 1), (left.IsRolling(), left.life));
+        Assert.Equal((NameHashUtil.rollHash2, 1), (animator.GetCurrentAnimatorStateInfo(0).nameHash, left.life));
+    }
+
+    // Seconds the runner takes to land once it is 0.1 s into a jump (W), with S pressed then or not.
+    static float Landing(PlayerController runner, bool down)
+    {
+        Input.PressKey(KeyCode.W);
+        Frames(0.1f);
+        Assert.True(runner.transform.position.y > 0.5f);
+        if (down) Input.PressKey(KeyCode.S);
+        float start = Time.time;
+        Assert.True(EngineLoop.RunUntil(() => runner.transform.position.y == 0));
+        return Time.time - start;
+    }
+
+    [Fact]
+    public void WJumpsFromTheGroundAndSInTheAirLandsSooner()
+    {
+        Game();
+        PlayerController left = Running().GetLeftPlayer();
+        Assert.Equal(0f, left.transform.position.y);
+        Assert.InRange(Landing(left, false), 0.4f, 0.55f);
+        Frames(0.1f);
+        Assert.InRange(Landing(left, true), 0f, 0.1f);
+    }
+
+    [Fact]
+    public void ASprintBoughtInTheStartShopShowsTheOpeningIconUntilItEnds()
+    {
+        GameAttribute game = Game();
+        (game.HasSingleTutorial, game.HasShakeTutorial) = (true, true);
+        game.ChangeChargeValue(ItemType.E_COIN, 300);
+        GameManager gm = Scene();
+        Assert.True(EngineLoop.RunUntil(() => GUIController.instance != null && GUIController.instance.startShopUI.activeSelf));
+        EngineLoop.Frame();
+        UIGameRunController ui = GUIController.instance.runUIController;
+        GUIController.instance.startShopUI.GetComponent<UIGameStartShopController>().items[0].BuyProp();
+        Assert.True(EngineLoop.RunUntil(() => gm.GetLeftPlayer().GetCurOpeningPowerUpType() == OpeningPowerUpType.Opening_Sprint));
+        Assert.Equal((true, "daoju_501"), (ui.leftPlayerBuffObj.activeSelf, ui.leftItemSprite.spriteName));
+        Assert.True(EngineLoop.RunUntil(() => gm.GetLeftPlayer().GetCurOpeningPowerUpType() == OpeningPowerUpType.None));
+        Assert.False(ui.leftPlayerBuffObj.activeSelf);
     }
 
     [Fact]
