@@ -1064,6 +1064,8 @@ public class HomeController : MonoBehaviour {
 	}
 	
 	public void ShowMoreGames() {
+		if (PlatformManager.platform == PlatformManager.PLATFORM_ANDROID_CM)
+			AndroidCMManager.Instance.ShowMoreGames();
 	}
 
 	public void OnChargeValueChanged(ItemType type, int value) {

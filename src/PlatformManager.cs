@@ -3,7 +3,8 @@
  * Umeng Analytics with the current channel, refreshes the online config, turns the ad flag off and
  * subscribes to login results. CheckVersion and the login callback compare the installed Android
  * version code with the server's installVersion; when it is lower, an alert is shown whose confirm
- * starts the update from installUrl. The parameterless purchase methods pass index 1 on.
+ * starts the update from installUrl. On Android, Init and the purchase methods hand on to the billing
+ * manager of the platform (China Mobile or MM); the parameterless purchase methods pass index 1 on.
  */
 using UnityEngine;
 using ICSharpCode.SharpZipLib.Zip;
@@ -91,6 +92,10 @@ public class PlatformManager : MonoBehaviour {
 		
 		if (Application.platform == RuntimePlatform.Android)
 		{
+			if (platform == PLATFORM_ANDROID_CM)
+				AndroidCMManager.Instance.Init();
+			else if (platform == PLATFORM_ANDROID_MM)
+				AndroidMMManager.Instance.Init();
 		}
 	}
 
@@ -116,6 +121,10 @@ public class PlatformManager : MonoBehaviour {
 	{
 		if (Application.platform == RuntimePlatform.Android)
 		{
+			if (platform == PLATFORM_ANDROID_CM)
+				AndroidCMManager.Instance.BuyItem(index);
+			else if (platform == PLATFORM_ANDROID_MM)
+				AndroidMMManager.Instance.BuyItem(index);
 		}
 	}
 
@@ -135,6 +144,8 @@ public class PlatformManager : MonoBehaviour {
 	{
 		if (Application.platform == RuntimePlatform.Android)
 		{
+			if (platform == PLATFORM_ANDROID_MM)
+				AndroidMMManager.Instance.BuyItem2(index);
 		}
 	}
 

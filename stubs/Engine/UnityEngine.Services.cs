@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's static services: Time, Application and scene loading, PlayerPrefs (a file),
 // Resources (text files), WWW (real HTTP, always sent to this machine), Debug, Input, Screen, Physics, Random,
-// SystemInfo, AsyncOperation and the Android bridge classes (never reached: the platform is not Android).
+// SystemInfo, AsyncOperation and the Android bridge classes (plain: they answer default values).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -44,7 +44,8 @@ namespace UnityEngine
     public static class Application
     {
         internal static bool quitting;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        // The setting GAME_PLATFORM (e.g. Android) names the platform; with none it is LinuxPlayer.
+        public static RuntimePlatform platform => Enum.TryParse(Environment.GetEnvironmentVariable("GAME_PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.LinuxPlayer;
         public static bool isPlaying => true;
         public static string loadedLevelName { get; internal set; } = "";
         public static string persistentDataPath

@@ -219,7 +219,9 @@ namespace GameServer
                 retcode = 0, userId = role.userId, token = role.token, gameserver = GameUrl, payserver = string.Empty,
                 enableGameServer = 1, adsUrl = string.Empty, activityUrl = string.Empty,
                 currentServerTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
-                resourceUrl = ResourceUrl, resourceVersion = resourceVersion, installUrl = string.Empty,
+                resourceUrl = ResourceUrl, resourceVersion = resourceVersion,
+                installUrl = Environment.GetEnvironmentVariable("GAME_INSTALL_URL") ?? string.Empty,
+                installVersion = int.TryParse(Environment.GetEnvironmentVariable("GAME_INSTALL_VERSION"), out int version) ? version : 0,
             };
         }
 

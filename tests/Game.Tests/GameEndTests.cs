@@ -13,6 +13,7 @@ public class GameEndTests : System.IDisposable
     public void Dispose()
     {
         GameConfig.isRunning = false;
+        System.Environment.SetEnvironmentVariable("GAME_PLATFORM", null);
     }
 
     // A run of the given characters (right 0: single) started from its tutorial alert, until the left runner dies.
@@ -87,11 +88,6 @@ public class GameEndTests : System.IDisposable
         UIGameEndController end = UIGameEndController.instance;
         Assert.Equal(("1200", true), (end.pointsLabel.text, end.respawnBtnObj.activeSelf));
 
-        end.Share();
-        end.panelShare.GetComponent<UIShareController>().Share2Circle();
-        HomeTests.Settle();
-        Assert.Equal(("1200", true, false), (end.panelShare.GetComponent<UIShareController>().labelPoints.text, left.isDead, Config.hasShare2Weixin));
-
         end.Respawn();
         Assert.Equal(("Not enough diamonds", 0, 0), (World.Alert(), game.GetChargeValue(ItemType.RMB), left.respawnTimes));
         HomeTests.Shown().OnClick();
@@ -103,6 +99,32 @@ public class GameEndTests : System.IDisposable
         Assert.Equal((8, 1, false), (game.GetChargeValue(ItemType.RMB), left.respawnTimes, left.isDead));
         HomeTests.Settle();
         Assert.Equal((false, false), (UIGameEndController.instance != null, manager.isGameOver));
+    }
+
+    // On Android the score picture goes to WeChat; its success answer, sent here as WeChat sends it, respawns for free once.
+    [Fact]
+    public void AShareOnAndroidRespawnsOnceWhenWeChatAnswers()
+    {
+        System.Environment.SetEnvironmentVariable("GAME_PLATFORM", "Android");
+        RunUntilDeath(101, 0);
+        PlayerController left = manager.GetLeftPlayer();
+        Earned(left, 1200, 30);
+        HomeTests.Settle();
+        UIGameEndController.instance.Share();
+        UIShareController share = UIGameEndController.instance.panelShare.GetComponent<UIShareController>();
+        share.Share2Circle();
+        HomeTests.Settle();
+        Assert.Equal(("1200", true, false), (share.labelPoints.text, left.isDead, Config.hasShare2Weixin));
+
+        WeiXinManager.Instance.OnResq("0");
+        HomeTests.Settle();
+        Assert.Equal((true, false, 0, false), (Config.hasShare2Weixin, left.isDead, left.respawnTimes, UIGameEndController.instance != null));
+
+        left.life = 0;
+        Assert.True(EngineLoop.RunUntil(() => UIGameEndController.instance != null));
+        WeiXinManager.Instance.OnResq("0");
+        HomeTests.Settle();
+        Assert.Equal((true, true), (left.isDead, UIGameEndController.instance != null));
     }
 
     [Fact]

@@ -14,6 +14,9 @@ public class LoginTests : IDisposable
     public void Dispose()
     {
         GameServer.Server.Stop();
+        Environment.SetEnvironmentVariable("GAME_PLATFORM", null);
+        Environment.SetEnvironmentVariable("GAME_INSTALL_VERSION", null);
+        Config.hasCheckedUpdate = false;
     }
 
     static LoginManager StartGame()
@@ -69,6 +72,26 @@ public class LoginTests : IDisposable
         new GameObject("GameAttribute").AddComponent<GameAttribute>();
         Assert.True(EngineLoop.RunUntil(() => ItemManager.Instance.activity != null));
         Assert.Equal("1", ItemManager.Instance.activity.end);
+    }
+
+    // On Android the sign-in compares the device's version code (0 on the plain bridge) with the server's installVersion.
+    [Fact]
+    public void OnAndroidANewerInstallVersionAsksToUpdateAndTheSameOneDoesNot()
+    {
+        Environment.SetEnvironmentVariable("GAME_PLATFORM", "Android");
+        GameServer.Server.Start();
+        World.Started();
+        Assert.Equal((true, null), (Config.hasCheckedUpdate, World.Alert()));
+
+        Environment.SetEnvironmentVariable("GAME_INSTALL_VERSION", "2");
+        (Config.hasCheckedUpdate, User.Instance.userInfo) = (false, null);
+        PlatformManager.instance.CheckVersion();
+        Assert.True(EngineLoop.RunUntil(() => World.Alert() != null));
+        Assert.Equal((StringManager.Instance.stringMapper.has_new_version, true), (World.Alert(), Config.hasCheckedUpdate));
+        GameObject.Find("AlertUI(Clone)").GetComponent<UIAlertController>().OnConfirm();
+        PlatformManager.instance.CheckVersion();
+        EngineLoop.Frame();
+        Assert.Null(World.Alert());
     }
 
     [Fact]

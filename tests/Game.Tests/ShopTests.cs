@@ -1,11 +1,21 @@
 // Jobs 4 and 5: the shop tabs and cells, and the start-game props, through their click handlers.
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 using static World;
+using Object = UnityEngine.Object;
 
-public class ShopTests
+public class ShopTests : IDisposable
 {
+    public void Dispose()
+    {
+        GameServer.Server.Stop();
+        Environment.SetEnvironmentVariable("GAME_PLATFORM", null);
+        PlatformManager.platform = PlatformManager.PLATFORM_DEFAULT;
+    }
+
     // A button wired to a handler as the inspector wires it.
     static UIButton Button(GameObject parent, string name, MonoBehaviour target, string method)
     {
@@ -47,6 +57,7 @@ public class ShopTests
         (cell.labelName, cell.labelPrice_0, cell.labelPrice_1) = (World.Label(go, "name"), World.Label(go, "price0"), World.Label(go, "price1"));
         cell.spriteIcon = Child(go, "icon").AddComponent<UISprite>();
         (cell.spriteFirst, cell.spriteCharge) = (Child(go, "first1").AddComponent<UISprite>(), Child(go, "charge1").AddComponent<UISprite>());
+        (cell.labelFirst, cell.labelCharge) = (World.Label(go, "first"), World.Label(go, "charge"));
         (cell.containerCost_0, cell.containerCost_1) = (Child(go, "cost0"), Child(go, "cost1"));
         cell.containerMiddle = Child(go, "middle").AddComponent<UIWidget>();
         GameObject pile = new GameObject("pile").AddComponent<UISprite>().gameObject;
@@ -134,7 +145,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void CoinPacksPaidInDiamondsAreCreditedAndBillingPacksAreNot()
+    public void CoinPacksPaidInDiamondsAreCredited()
     {
         GameAttribute game = Started();
         UIShopTableController coinTab = Tab(4), diamondTab = Tab(5);
@@ -150,10 +161,33 @@ public class ShopTests
         Assert.Equal((1000, 5), Wallet(game));
         Click(coins[0].btnBuy);
         Assert.Equal(("Not enough diamonds", (1000, 5)), (World.Alert(), Wallet(game)));
+    }
 
-        Click(coins[2].btnBuy);
-        Click(diamonds[0].btnBuy);
-        Assert.Equal((1000, 5), Wallet(game));
+    // On Android (China Mobile) diamonds are bought through billing: its unpaid answer credits nothing, and the paid
+    // answer, sent here as the billing SDK sends it, credits the pack with its first-charge bonus. The platform is
+    // switched once the catalogue and activity of the default one (the same packs) are loaded.
+    [Fact]
+    public void DiamondPacksOnAndroidGoToBillingAndOnlyAPaidAnswerCreditsThem()
+    {
+        Environment.SetEnvironmentVariable("GAME_PLATFORM", "Android");
+        GameServer.Server.Start();
+        GameAttribute game = World.Started();
+        Assert.True(EngineLoop.RunUntil(() => ItemManager.Instance.activity != null && Application.loadedLevelName == "Home"));
+        PlatformManager.platform = PlatformManager.PLATFORM_ANDROID_CM;
+        UIShopTableController coinTab = Tab(4), diamondTab = Tab(5);
+        EngineLoop.Frame();
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        Click(diamondTab.table.GetComponentsInChildren<UIShopCellChargeController>()[0].btnBuy);
+        Click(coinTab.table.GetComponentsInChildren<UIShopCellChargeController>()[0].btnBuy);
+        HomeTests.Shown().OnConfirm();
+        Console.SetOut(console);
+        Assert.Equal(new[] { "Billing Failed! Result = 001|0", "Billing Failed! Result = 002|0" }, log.ToString().Split(Environment.NewLine).Where(line => line.StartsWith("Billing")));
+        Assert.Equal((0, 0), Wallet(game));
+
+        GameObject.Find("AndroidCMManager").SendMessage("OnBillingFinish", "001|1");
+        Assert.Equal((0, 120), Wallet(game));
     }
 
     // The start-game shop as the run's GUI holds it: three props with price, count and disabled widgets.

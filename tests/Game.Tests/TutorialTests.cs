@@ -98,10 +98,9 @@ public class TutorialTests : IDisposable
     {
         GameAttribute game = RunTests.Game();
         game.tagBack = 1;
-        PlatformManager.instance.CheckVersion();
         Input.PressKey(KeyCode.Escape);
         EngineLoop.Frame();
-        Assert.Equal((StringManager.Instance.stringMapper.sure_to_quit, false), (World.Alert(), Config.hasCheckedUpdate));
+        Assert.Equal(StringManager.Instance.stringMapper.sure_to_quit, World.Alert());
         Alert().OnConfirm();
         Assert.True((bool)typeof(Application).GetField("quitting", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
 
