@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's value types (vectors, quaternion, matrix, colour, rect, Mathf), enums, attributes
-// and its plain renderer, physics, audio, animation, particle and texture components that only keep their values.
+// and its plain renderer, physics, audio, animation, particle and texture components that only keep their values
+// (the CharacterController alone lands on the flat ground at height 0).
 using System;
 using System.Globalization;
 using System.Linq;
