@@ -151,19 +151,15 @@ public class RankTests : IDisposable
         ConfirmAlert();
         Assert.True(rank.panelInput.activeSelf);
 
-        rank.labelInput.text = "Bob";
-        rank.OnInputConfirmClicked();
-        Assert.True(EngineLoop.RunUntil(() => World.Alert() != null));
-        Assert.Equal(text.error_same_name, World.Alert());
-        Assert.Null(User.Instance.userName);
-        ConfirmAlert();
-        Assert.True(rank.panelInput.activeSelf);
-
-        rank.labelInput.text = "   ";
-        rank.OnInputConfirmClicked();
-        Assert.True(EngineLoop.RunUntil(() => World.Alert() != null));
-        Assert.Equal(text.error_illegal_name, World.Alert());
-        ConfirmAlert();
-        Assert.True(rank.panelInput.activeSelf);
+        foreach (var (name, refused) in new[] { ("Bob", text.error_same_name), ("   ", text.error_illegal_name) })
+        {
+            rank.labelInput.text = name;
+            rank.OnInputConfirmClicked();
+            Assert.True(EngineLoop.RunUntil(() => World.Alert() != null));
+            Assert.Equal(refused, World.Alert());
+            Assert.Null(User.Instance.userName);
+            ConfirmAlert();
+            Assert.True(rank.panelInput.activeSelf);
+        }
     }
 }
