@@ -14,6 +14,7 @@ public class ShopTests : IDisposable
         GameServer.Server.Stop();
         Environment.SetEnvironmentVariable("GAME_PLATFORM", null);
         PlatformManager.platform = PlatformManager.PLATFORM_DEFAULT;
+        Config.ACTIVITY_LIST_PATH = Config.RESOURCE_PATH + PlatformManager.platform + "_activity_list.json";
     }
 
     // A button wired to a handler as the inspector wires it.
@@ -163,24 +164,32 @@ public class ShopTests : IDisposable
         Assert.Equal(("Not enough diamonds", (1000, 5)), (World.Alert(), Wallet(game)));
     }
 
-    // On Android (China Mobile) diamonds are bought through billing: its unpaid answer credits nothing, and the paid
-    // answer, sent here as the billing SDK sends it, credits the pack with its first-charge bonus. The platform is
-    // switched once the catalogue and activity of the default one (the same packs) are loaded.
-    [Fact]
-    public void DiamondPacksOnAndroidGoToBillingAndOnlyAPaidAnswerCreditsThem()
+    // A channel build on Android from its start: the channel is set, with the activity path a build derives from it, before
+    // the game starts; the shop's coin and diamond tabs once signed in.
+    static (GameAttribute, UIShopCellChargeController[], UIShopCellChargeController[]) ChannelShop(int channel)
     {
         Environment.SetEnvironmentVariable("GAME_PLATFORM", "Android");
+        PlatformManager.platform = channel;
+        Config.ACTIVITY_LIST_PATH = Config.RESOURCE_PATH + channel + "_activity_list.json";
         GameServer.Server.Start();
         GameAttribute game = World.Started();
         Assert.True(EngineLoop.RunUntil(() => ItemManager.Instance.activity != null && Application.loadedLevelName == "Home"));
-        PlatformManager.platform = PlatformManager.PLATFORM_ANDROID_CM;
         UIShopTableController coinTab = Tab(4), diamondTab = Tab(5);
         EngineLoop.Frame();
+        return (game, coinTab.table.GetComponentsInChildren<UIShopCellChargeController>(), diamondTab.table.GetComponentsInChildren<UIShopCellChargeController>());
+    }
+
+    // China Mobile: diamonds are bought through billing; its unpaid answer credits nothing, and the paid answer, sent here
+    // as the billing SDK sends it, credits the pack with its first-charge bonus.
+    [Fact]
+    public void DiamondPacksOnChinaMobileGoToBillingAndOnlyAPaidAnswerCreditsThem()
+    {
+        (GameAttribute game, UIShopCellChargeController[] coins, UIShopCellChargeController[] diamonds) = ChannelShop(PlatformManager.PLATFORM_ANDROID_CM);
         TextWriter console = Console.Out;
         StringWriter log = new StringWriter();
         Console.SetOut(log);
-        Click(diamondTab.table.GetComponentsInChildren<UIShopCellChargeController>()[0].btnBuy);
-        Click(coinTab.table.GetComponentsInChildren<UIShopCellChargeController>()[0].btnBuy);
+        Click(diamonds[0].btnBuy);
+        Click(coins[0].btnBuy);
         HomeTests.Shown().OnConfirm();
         Console.SetOut(console);
         Assert.Equal(new[] { "Billing Failed! Result = 001|0", "Billing Failed! Result = 002|0" }, log.ToString().Split(Environment.NewLine).Where(line => line.StartsWith("Billing")));
@@ -188,6 +197,17 @@ public class ShopTests : IDisposable
 
         GameObject.Find("AndroidCMManager").SendMessage("OnBillingFinish", "001|1");
         Assert.Equal((0, 120), Wallet(game));
+    }
+
+    // MM: the coin pack priced in money goes to MM billing, and only its answer credits the coins.
+    [Fact]
+    public void TheMoneyCoinPackOnMMIsCreditedByItsBillingAnswer()
+    {
+        (GameAttribute game, UIShopCellChargeController[] coins, _) = ChannelShop(PlatformManager.PLATFORM_ANDROID_MM);
+        Click(coins[2].btnBuy);
+        Assert.Equal((0, 0), Wallet(game));
+        GameObject.Find("AndroidMMManager").SendMessage("OnBillingFinish", "MM_PAYCODE_08");
+        Assert.Equal((6000, 0), Wallet(game));
     }
 
     // The start-game shop as the run's GUI holds it: three props with price, count and disabled widgets.
