@@ -254,9 +254,11 @@ public class GameAttribute : MonoBehaviour {
 				ItemManager.SetValue (key, value / 7);
 			} else if (type == ItemType.E_COIN) {
 				ItemManager.SetValue (key, value / 13);
+			} else if (type == ItemType.VIGOUR) {
+				ItemManager.SetValue (key, value);
 			}
 		}
-		if (delegateCharge != null) {
+		if (succ && delegateCharge != null) {
 			delegateCharge(type, value);
 		}
 

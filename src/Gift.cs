@@ -1,7 +1,7 @@
 /*
  * A reward of count units of the item with this id, with count held at three times its real value.
  * Deserialize scales the count after reading it, gifts loaded from JSON are scaled by their
- * owner's Encrypt, and Count divides back. Serialize writes the held value as it stands.
+ * owner's Encrypt, and Count divides back. Serialize writes the real count.
  */
 using Tools;
 
@@ -12,7 +12,7 @@ public class Gift : Protocols.Protocol {
 
     public override Protocols.Util.BinaryOutputStream Serialize(Protocols.Util.BinaryOutputStream output) {
         output.WriteInt(id);
-        output.WriteInt(count);
+        output.WriteInt(Count());
         return output;
     }
 

@@ -426,7 +426,7 @@ public class LoginManager : MonoBehaviour
                         string fileName = Path.GetFileName(zipEntry.Name);
                         if(directoryName.Length>0)
                         {
-                            Directory.CreateDirectory(directoryName);
+                            Directory.CreateDirectory(Path.GetDirectoryName(binPath));
                         }
 
                         if(fileName != string.Empty)

@@ -46,7 +46,7 @@ public class UniWebViewEdgeInsets
     /// <param name="inset2">Second edge insets to comopare.</param>
     /// <returns>Returns true if they have the same value.</returns>
 	public static bool operator ==(UniWebViewEdgeInsets inset1, UniWebViewEdgeInsets inset2){
-		return inset1.Equals (inset2);
+		return Equals (inset1, inset2);
 	}
 
     /// <summary>
@@ -56,7 +56,7 @@ public class UniWebViewEdgeInsets
     /// <param name="inset2">Second edge insets to comopare.</param>
     /// <returns>Returns true if they are not equal.</returns>
 	public static bool operator !=(UniWebViewEdgeInsets inset1, UniWebViewEdgeInsets inset2){
-		return !inset1.Equals (inset2);
+		return !Equals (inset1, inset2);
 	}
 
     /// <summary>
@@ -114,7 +114,7 @@ public struct UniWebViewMessage
     public UniWebViewMessage(string rawMessage) : this()
     {
         this.rawMessage = rawMessage;
-        string[] splitByScheme = rawMessage.Split(new string[] { "://" }, StringSplitOptions.None);
+        string[] splitByScheme = rawMessage.Split(new string[] { "://" }, 2, StringSplitOptions.None);
         if (splitByScheme.Length >= 2) {
             this.scheme = splitByScheme[0];
 
@@ -128,7 +128,7 @@ public struct UniWebViewMessage
 
             if (splitByPath.Length > 1) {
                 foreach (string pair in splitByPath[1].Split(new char[] { '&' })) {
-                    string[] keyValue = pair.Split(new char[] { '=' });
+                    string[] keyValue = pair.Split(new char[] { '=' }, 2);
                     if (keyValue.Length > 1) {
                         this.args[keyValue[0]] = WWW.UnEscapeURL(keyValue[1]);
                     }

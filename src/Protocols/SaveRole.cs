@@ -63,7 +63,7 @@ namespace Protocols
         }
 
         public SaveRoleRe()
-            : this(IDGame.SAVE_ROLE)
+            : this(IDGame.SAVE_ROLE_RE)
         { }
 
         public override BinaryOutputStream Serialize(BinaryOutputStream output)

@@ -290,7 +290,8 @@ namespace GameServer
             }
             else
             {
-                re.listGift = Enumerable.Range(0, gifts.Length / 2).Select(i => new Gift { id = gifts[2 * i], count = gifts[2 * i + 1] }).ToList();
+                // A Gift holds three times its count.
+                re.listGift = Enumerable.Range(0, gifts.Length / 2).Select(i => new Gift { id = gifts[2 * i], count = 3 * gifts[2 * i + 1] }).ToList();
             }
             return re;
         }

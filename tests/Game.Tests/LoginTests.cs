@@ -127,13 +127,14 @@ public class LoginTests : IDisposable
     }
 
     [Fact]
-    public void ZipEntryOutsideTheResourceFolderIsSkipped()
+    public void ZipEntriesInSubfoldersAreWrittenAndOnesOutsideTheResourceFolderSkipped()
     {
         World.Fresh();
         MemoryStream zip = new MemoryStream();
         using (ZipArchive archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
         {
             using (StreamWriter w = new StreamWriter(archive.CreateEntry("../../../escaped.json").Open())) { w.Write("{}"); }
+            using (StreamWriter w = new StreamWriter(archive.CreateEntry("img/icon.txt").Open())) { w.Write("icon"); }
             using (StreamWriter w = new StreamWriter(archive.CreateEntry("activity_list.json").Open())) { w.Write("{\"start\":\"0\",\"end\":\"9\"}"); }
         }
         using (HttpListener fake = Answering("http://127.0.0.1:6300/", zip.ToArray()))
@@ -145,5 +146,6 @@ public class LoginTests : IDisposable
         }
         Assert.Equal("9", ItemManager.Instance.activity.end);
         Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "escaped.json")));
+        Assert.Equal("icon", File.ReadAllText(Config.RESOURCE_PATH + PlatformManager.platform + "_img/icon.txt"));
     }
 }

@@ -29,6 +29,8 @@ public class ProtocolTests
 
         SaveRole save = RoundTrip<SaveRole>(new SaveRole { mode = 2, os = 2, userId = 9, userName = "ann", score = 123.5 });
         Assert.Equal(((byte)2, 9L, "ann", 123.5), (save.mode, save.userId, save.userName, save.score));
+        SaveRoleRe saved = RoundTrip<SaveRoleRe>(new SaveRoleRe { retcode = 0, mode = 2, userName = "ann" });
+        Assert.Equal(((byte)2, "ann"), (saved.mode, saved.userName));
 
         GetRankRe rank = RoundTrip<GetRankRe>(new GetRankRe { retcode = 0, mode = 1,
             selfRank = new Rank { userName = "me", score = 5, rank = 3 },
@@ -37,7 +39,8 @@ public class ProtocolTests
         Assert.Equal(new[] { "a", "b" }, rank.topRankList.ConvertAll(r => r.userName));
 
         ActivityCodeVerifyRe code = RoundTrip<ActivityCodeVerifyRe>(new ActivityCodeVerifyRe { retcode = 0,
-            listGift = new List<Gift> { new Gift { id = -1, count = 100 } } });
+            listGift = new List<Gift> { new Gift { id = -1, count = 300 } } });
+        code = RoundTrip<ActivityCodeVerifyRe>(code);
         Assert.Equal((-1, 100), (code.listGift[0].id, code.listGift[0].Count()));
     }
 

@@ -18,6 +18,7 @@ public class WalletTests
 
         Assert.True(game.ChangeChargeValue(ItemType.E_COIN, 500));
         Assert.True(game.ChangeChargeValue(ItemType.RMB, 20));
+        Assert.True(game.ChangeChargeValue(ItemType.VIGOUR, -2));
         Assert.False(game.ChangeChargeValue(ItemType.RMB, -21));
         game.ChangeNormalValue(104, 1);
         Assert.True(game.ChangeNormalCount(401, 3));
@@ -30,7 +31,7 @@ public class WalletTests
         ItemManager.Destory();
         GameAttribute again = new GameObject("GameAttribute").AddComponent<GameAttribute>();
         EngineLoop.Frame();
-        Assert.Equal((20, 500), (again.GetChargeValue(ItemType.RMB), again.GetChargeValue(ItemType.E_COIN)));
+        Assert.Equal((20, 500, 3), (again.GetChargeValue(ItemType.RMB), again.GetChargeValue(ItemType.E_COIN), again.GetChargeValue(ItemType.VIGOUR)));
         Assert.Equal((1, 3), (again.GetNormalValue(104), again.GetNormalCount(401)));
         Assert.Equal((300, 0), (again.GetHighScore(GameAttribute.Mode.Single), again.GetHighScore(GameAttribute.Mode.TwoPlayers)));
     }
@@ -46,7 +47,7 @@ public class WalletTests
         Assert.Equal(ItemEffectType.NONE, ItemManager.Instance.GetItemEffectTypeById(999));
 
         BinaryOutputStream output = new BinaryOutputStream();
-        new Gift { id = 401, count = 2 }.Serialize(output);
+        new Gift { id = 401, count = 6 }.Serialize(output);
         Gift gift = new Gift();
         gift.Deserialize(new BinaryInputStream(output.ToBytes()));
         Assert.Equal(2, gift.Count());
