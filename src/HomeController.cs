@@ -140,7 +140,7 @@ public class HomeController : MonoBehaviour {
 		else 
 		{
 			iTween.Stop (goBtn.gameObject);
-			goBtn.gameObject.transform.localRotation = new Quaternion(0f,0f,0f,0f);
+			goBtn.gameObject.transform.localRotation = Quaternion.identity;
 		}
 		
         goBtn.isEnabled = enable;

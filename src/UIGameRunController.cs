@@ -53,7 +53,7 @@ public class UIGameRunController : MonoBehaviour {
 
 		UIButton btn = pauseButton.GetComponent<UIButton>();
 		if(btn != null){
-			btn.onClick.Add(new EventDelegate(GameManager.instance.Pause));
+			EventDelegate.Add(btn.onClick, GameManager.instance.Pause);
 		}
 
 		NGUITools.SetActive(leftPlayerUI, true);

@@ -24,6 +24,7 @@ public class UIRankCellController : MonoBehaviour
             scoreSprite.spriteName = "score_android";
         }
 
+        NGUITools.SetActive(rankIcon.gameObject, true);
         if (rank == 1)
         {
             rankIcon.spriteName = "paihangbang_huangguan";

@@ -320,7 +320,10 @@ public class UIRankController : MonoBehaviour
                 }
 
                 _rankData[which] = re;
-                DisplayTab();
+                if (which == _which)
+                {
+                    DisplayTab();
+                }
 
                 input.Close();
                 break;

@@ -25,6 +25,7 @@ public class UIStartGamePropController : MonoBehaviour {
 
 	public void Display()
 	{
+		isButtonEnabled = true;
 		NGUITools.SetActive(disableButton, false);
 		ItemNormal itemNormal = (ItemNormal)ItemManager.Instance.GetItemById(_id);
 		

@@ -27,6 +27,13 @@ public class EventDelegate
 		}
 	}
 
+	// Adds the callback unless the list already holds it.
+	public static void Add(List<EventDelegate> list, Callback callback)
+	{
+		foreach (EventDelegate d in list) if (d.mCallback == callback) return;
+		list.Add(new EventDelegate(callback));
+	}
+
 	public static void Execute(List<EventDelegate> list)
 	{
 		if (list == null) return;

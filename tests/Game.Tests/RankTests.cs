@@ -1,5 +1,6 @@
 // Job 9: the leaderboard and nickname through UIRankController and LoginManager against the server stand-in.
 using System;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using GameServer;
@@ -108,22 +109,28 @@ public class RankTests : IDisposable
         Assert.True(EngineLoop.RunUntil(() => rank.panelInput.activeSelf));
         rank.labelInput.text = "Ann";
         rank.OnInputConfirmClicked();
-        Assert.True(EngineLoop.RunUntil(() => Rows().Length == 2));
+        Assert.True(EngineLoop.RunUntil(() => User.Instance.userName != null));
         Assert.Equal("Ann", User.Instance.userName);
-        Assert.Equal(text.rank_single, rank.labelTitle.text);
-        Assert.Equal(new[] { "1 Bob 500", "2 Ann 300 self" }, Rows());
-        Assert.Equal("2 Ann 300 self", Row(rank.cellController));
 
-        // The name is known now: the other tab reports its own mode's score straight away.
+        // The name is known now: the other tab, chosen while this tab's ranks are on their way, reports its own mode's
+        // score straight away; the first tab's answer is kept and not shown (the engine logs what a handler throws).
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
         tabs[1].SendMessage("OnClick");
-        Assert.True(EngineLoop.RunUntil(() => rank.labelTitle.text == text.rank_doubel));
+        bool shown = EngineLoop.RunUntil(() => rank.labelTitle.text == text.rank_doubel);
+        Console.SetOut(console);
+        Assert.True(shown);
+        Assert.DoesNotContain("Exception", log.ToString());
         Assert.Equal(new[] { "1 Ann 80 self" }, Rows());
 
-        // A tab already fetched is shown again without a request.
+        // The first tab's ranks were kept: it is shown without a request.
         Server.Stop();
         tabs[0].SendMessage("OnClick");
         EngineLoop.Frame();
+        Assert.Equal(text.rank_single, rank.labelTitle.text);
         Assert.Equal(new[] { "1 Bob 500", "2 Ann 300 self" }, Rows());
+        Assert.Equal("2 Ann 300 self", Row(rank.cellController));
         Assert.Null(World.Alert());
         Assert.Null(GameObject.Find("LoadingUI(Clone)"));
     }
