@@ -10,6 +10,8 @@ public class PatternManager : MonoBehaviour
     }
 
     public static PatternManager instance;
+    // One generator for every pick, so picks made within the same clock tick still differ.
+    private static System.Random random = new System.Random();
 
     public bool hasTutorial = true;
     private bool isFirstTime = true;
@@ -133,8 +135,6 @@ public class PatternManager : MonoBehaviour
 
         if (currentLinePool != null && currentLinePool.Count > 0)
         {
-            System.Random random = new System.Random();
-
             int index = random.Next(0, currentLinePool.Count);
 
             PatternSource result = currentLinePool[index];

@@ -517,7 +517,7 @@ public class PlayerController : MonoBehaviour {
         if (positionStand == Position.Middle) {
             if (directInput == DirectionInput.Right) {
                 if (otherPosition == Position.Right) {
-                    if (ePatternerBumpDirection != BumpDirection.None) {
+                    if (ePatternerBumpDirection != BumpDirection.Left) {
                         //stay wall
                         AudioManager.instance.PlaySound("crash", 0.3f, 128, false);
                         PerformMotion(MotionType.BumpRight);
@@ -709,6 +709,7 @@ public class PlayerController : MonoBehaviour {
                 AudioManager.instance.PlaySound("crash", 0.3f, 128, false);
                 PerformMotion(MotionType.BumpRight);
                 bBumpRight = true;
+                bBumpBack = false;
                 fBumpRightPosX = laneDistance + fBumpDistanceSmall;
                 eBumpDirection = BumpDirection.Right;
             }

@@ -78,6 +78,8 @@ public class RunnerSystem : MonoBehaviour {
 	public float bufferDistance = 30.0f;
 
 	private PatternManager patternManager;
+	// One generator for every pick, so picks made within the same clock tick still differ.
+	private static System.Random random = new System.Random();
 
 	// pos info
 	private float _curPosZ;
@@ -307,7 +309,7 @@ public class RunnerSystem : MonoBehaviour {
 
 				//backdrop是列表保存，与obstacle等不同
 				Transform trans = GetRandomBackdropFromPool();
-				if (curSceneType == SceneType.tCity) {
+				if (curSceneType == SceneType.tCity || curSceneType == SceneType.tReward) {
 					trans.position = new Vector3(0, -0.08f, _lastBackdropPatternPosZ);
 				}
 				else if (curSceneType == SceneType.tHutong) {
@@ -398,6 +400,7 @@ public class RunnerSystem : MonoBehaviour {
 			}
 		}
 
+		float shift = 0;
 		for (int i = 0; i < backdropDelList.Count; i++) {			
 			Transform trans = backdropDelList[i];
 			BackdropInfo bdInfo = trans.GetComponent<BackdropInfo>();
@@ -406,13 +409,15 @@ public class RunnerSystem : MonoBehaviour {
 			Transform transNew = GetRandomBackdropFromPool();
 			BackdropInfo newBdInfo = transNew.GetComponent<BackdropInfo>();
 
-			transNew.position = trans.position;
+			transNew.position = new Vector3(0, curSceneType == SceneType.tHutong ? 0.1f : -0.08f, trans.position.z);
 			_lastBackdropPatternPosZ -= (bdInfo.size - newBdInfo.size);
 			if (i>0) {
-				// For example, at i = 2 with old size 20 and new size 15, the new piece sits 2 × 5
-				// = 10 before the old piece's Z.
-				transNew.position = new Vector3(0,-0.08f, trans.position.z - i *(bdInfo.size-newBdInfo.size));
+				// Each new piece moves back by the size lost by the pieces before it: after old
+				// sizes 20 and 30 replaced by 15, the third new piece sits 5 + 15 = 20 before the
+				// old piece's Z.
+				transNew.position = new Vector3(0, transNew.position.y, trans.position.z - shift);
 			}
+			shift += bdInfo.size - newBdInfo.size;
 			// The new name has neither lane prefix, so Despawn still treats the piece as backdrop.
 			transNew.name = "replaced"+i;
 
@@ -472,8 +477,7 @@ public class RunnerSystem : MonoBehaviour {
 		if (count <= 0) { 
 			return null;
 		}
-		System.Random ran = new System.Random();
-		int idx = ran.Next(0, count);
+		int idx = random.Next(0, count);
 		Transform prefeb = perfabPoolList[idx].prefab;
 			
 		return PoolManager.Pools[StringConstUtil.PowerupPoolName].Spawn(prefeb);
@@ -508,7 +512,6 @@ public class RunnerSystem : MonoBehaviour {
 
 	//暂时随机backdrop
 	private Transform GetRandomBackdropFromPool() {
-		System.Random ran = new System.Random();
 		List<string> curBackdropA;		
 		switch (curSceneType) {
 			case SceneType.tCity:
@@ -525,7 +528,7 @@ public class RunnerSystem : MonoBehaviour {
 				break;
 		}
 
-		int idx = ran.Next(0, curBackdropA.Count);
+		int idx = random.Next(0, curBackdropA.Count);
 
 		Transform perfab;
 		switch (curSceneType) {

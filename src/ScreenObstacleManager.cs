@@ -181,7 +181,7 @@ public class ScreenObstacleManager : MonoBehaviour
 				AudioManager.instance.PlaySound("disappear", 0.3f, 128);
 			}
 		}
-		if(onScreenSpots.Count <= 0)
+		if(onScreenSpots.Count <= 0 && !IsInvoking("EndCaping"))
 		{
 			if(TutorialController.Current != null)
 			{

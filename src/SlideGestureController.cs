@@ -30,7 +30,7 @@ public class SlideGestureController : MonoBehaviour
         {
             hand.transform.localEulerAngles = new Vector3(0, 0, Mathf.Atan2(-deltaY, -deltaX) * 180 / Mathf.PI);
         }
-        iTween.FadeTo(hand.gameObject, iTween.Hash("alpha", 0.0f, "time", 0.3f,"ignoretimescale", true, "easetype", iTween.EaseType.linear,
+        iTween.FadeTo(hand.gameObject, iTween.Hash("alpha", 1.0f, "time", 0.3f,"ignoretimescale", true, "easetype", iTween.EaseType.linear,
                                             "oncompletetarget", gameObject, "oncomplete", "Trailing"));
     }
 

@@ -258,6 +258,41 @@ public class RunTests : IDisposable
         Assert.Equal((NameHashUtil.rollHash2, 1), (animator.GetCurrentAnimatorStateInfo(0).nameHash, left.life));
     }
 
+    // The pieces on show in a backdrop pool lie end to end, each at the scene's height.
+    static void EndToEnd(string pool, float y)
+    {
+        BackdropInfo[] pieces = PoolManager.Pools[pool].GetComponentsInChildren<BackdropInfo>();
+        Array.Sort(pieces, (a, b) => a.transform.position.z.CompareTo(b.transform.position.z));
+        Assert.True(pieces.Length > 3);
+        for (int i = 0; i < pieces.Length; i++)
+        {
+            Vector3 at = pieces[i].transform.position;
+            Assert.Equal((y, i == 0 ? at.z : pieces[i - 1].transform.position.z + pieces[i - 1].size), (at.y, at.z));
+        }
+    }
+
+    // R swaps the scenery (hutong, reward, city, hutong) while pieces of two sizes are on show, and new reward pieces follow on.
+    [Fact]
+    public void ScenerySwapsAndNewPiecesLieEndToEndAtTheSceneHeight()
+    {
+        Game();
+        Running();
+        EndToEnd("ht_BackdropPool", 0.1f);
+        PoolManager.Pools["ht_BackdropPool"]._perPrefabPoolOptions[0].prefab.GetComponent<BackdropInfo>().size = 30;
+        Frames(3);
+        foreach (var (pool, y) in new[] { ("caihong_BackdropPool", -0.08f), ("BackdropPool", -0.08f), ("ht_BackdropPool", 0.1f) })
+        {
+            Input.PressKey(KeyCode.R);
+            Frames(0.1f);
+            EndToEnd(pool, y);
+            if (pool == "caihong_BackdropPool")
+            {
+                Frames(3);
+                EndToEnd(pool, y);
+            }
+        }
+    }
+
     // Seconds the runner takes to land once it is 0.1 s into a jump (W), with S pressed then or not.
     static float Landing(PlayerController runner, bool down)
     {
