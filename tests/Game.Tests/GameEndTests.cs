@@ -1,4 +1,4 @@
-// Job 13: the end of a run (respawn for diamonds, sharing), and the stats screen (score and coin bonuses of the
+// The end of a run (respawn for diamonds, sharing), and the stats screen (score and coin bonuses of the
 // characters, high score, coins credited), on a Game scene wired as the scene asset wires it.
 using Tools;
 using UnityEngine;

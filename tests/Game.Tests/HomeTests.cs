@@ -1,4 +1,4 @@
-// Jobs 10 and 11: the home screen (wallet, one or two players, characters and skins, the unlock check at start)
+// The home screen (wallet, one or two players, characters and skins, the unlock check at start)
 // and the settings it opens (sound and music, tabs), on a Home scene wired as the scene asset wires it.
 using System.Reflection;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Job 1: start-up and sign-in against the server stand-in, and the answers that stop it.
+// Start-up and sign-in against the server stand-in, and the answers that stop it.
 using System;
 using System.IO;
 using System.IO.Compression;

@@ -1,4 +1,4 @@
-// Job 9: the leaderboard and nickname through UIRankController and LoginManager against the server stand-in.
+// The leaderboard and nickname through UIRankController and LoginManager against the server stand-in.
 using System;
 using System.IO;
 using System.Linq;

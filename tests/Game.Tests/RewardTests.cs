@@ -1,4 +1,4 @@
-// Jobs 6-8: the daily login reward, activity codes, gift bags, the free gift and the charge bonus, signed in to the server stand-in.
+// The daily login reward, activity codes, gift bags, the free gift and the charge bonus, signed in to the server stand-in.
 using System;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Job 12: a run through GameManager and the classes it joins, on a Game scene built and wired as the scene asset holds it.
+// A run through GameManager and the classes it joins, on a Game scene built and wired as the scene asset holds it.
 using System;
 using System.IO;
 using System.Reflection;

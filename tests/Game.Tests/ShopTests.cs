@@ -1,4 +1,4 @@
-// Jobs 4 and 5: the shop tabs and cells, and the start-game props, through their click handlers.
+// The shop tabs and cells, and the start-game props, through their click handlers.
 using System;
 using System.IO;
 using System.Linq;
@@ -88,7 +88,7 @@ public class ShopTests : IDisposable
         return tab;
     }
 
-    // A started game with the sign-in (job 1) stopped, so no network alert comes in between.
+    // A started game with the sign-in stopped, so no network alert comes in between.
     static GameAttribute Started()
     {
         GameAttribute game = World.Started();

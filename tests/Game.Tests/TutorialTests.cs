@@ -1,4 +1,4 @@
-// Job 14: the first run's tutorial, the loading scenes, the back key and the version check.
+// The first run's tutorial, the loading scenes, the back key and the version check.
 using System;
 using System.Reflection;
 using UnityEngine;

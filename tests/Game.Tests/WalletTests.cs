@@ -1,4 +1,4 @@
-// Job 3: the saved wallet, items and high scores through GameAttribute and ItemManager.
+// The saved wallet, items and high scores through GameAttribute and ItemManager.
 using System.Collections.Generic;
 using Protocols.Util;
 using UnityEngine;
