@@ -119,52 +119,52 @@ public class GameAttribute : MonoBehaviour {
 	}
 
 	public string GetLeftUIPlayerName() {
-		return "Prefabs/UI/UI_Player2_" + leftId;
+		return Config.UIKey + leftId;
 	}
 
 	public string GetRightUIPlayerName() {
-		return "Prefabs/UI/UI_Player2_" + rightId;
+		return Config.UIKey + rightId;
 	}
 
 	public bool HasSingleTutorial {
 		get {
-			return (PlayerPrefs.HasKey("SingleTutorial") && (PlayerPrefs.GetInt("SingleTutorial") != 0));
+			return (PlayerPrefs.HasKey(Config.SINGLE_TUTORIAL) && (PlayerPrefs.GetInt(Config.SINGLE_TUTORIAL) != 0));
 		}
 
 		set {
-			PlayerPrefs.SetInt("SingleTutorial", 1);
+			PlayerPrefs.SetInt(Config.SINGLE_TUTORIAL, 1);
 		}
 	}
 
 	public bool HasTwoPlayersTutorial {
 		get {
-			return (PlayerPrefs.HasKey("TwoPlayersTutorial") && (PlayerPrefs.GetInt("TwoPlayersTutorial") != 0));
+			return (PlayerPrefs.HasKey(Config.TWOPLAYERS_TUTORIAL) && (PlayerPrefs.GetInt(Config.TWOPLAYERS_TUTORIAL) != 0));
 		}
 
 		set {
-			PlayerPrefs.SetInt("TwoPlayersTutorial", 1);
+			PlayerPrefs.SetInt(Config.TWOPLAYERS_TUTORIAL, 1);
 		}
 	}
 
 	public bool HasShakeTutorial {
 		get {
-			return (PlayerPrefs.HasKey("ShakeTutorial") && (PlayerPrefs.GetInt("ShakeTutorial") != 0));
+			return (PlayerPrefs.HasKey(Config.SHAKE_TUTORIAL) && (PlayerPrefs.GetInt(Config.SHAKE_TUTORIAL) != 0));
 		}
 
 		set {
-			PlayerPrefs.SetInt("ShakeTutorial", 1);
+			PlayerPrefs.SetInt(Config.SHAKE_TUTORIAL, 1);
 		}
 	}
 
 	public int GetHighScore(Mode mode) {
-		return PlayerPrefs.GetInt(("HighScore_" + mode), 0);
+		return PlayerPrefs.GetInt((Config.PRE_KEY_MODE + mode), 0);
 	}
 
 	public bool UpdateHighScore(int score, Mode mode) {
-		int s = PlayerPrefs.GetInt("HighScore_" + mode, 0);
+		int s = PlayerPrefs.GetInt(Config.PRE_KEY_MODE + mode, 0);
 
 		if(score > s) {
-			PlayerPrefs.SetInt("HighScore_" + mode, score);
+			PlayerPrefs.SetInt(Config.PRE_KEY_MODE + mode, score);
 			return true;
 		} else {
 			return false;

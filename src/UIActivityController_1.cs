@@ -59,7 +59,7 @@ public class UIActivityController_1 : MonoBehaviour {
         if (string.IsNullOrEmpty(data.error)) {
             Protocols.Util.BinaryInputStream input = new Protocols.Util.BinaryInputStream(data.bytes);
             int type = input.ReadInt();
-            if (type == 2003) {
+            if (type == Protocols.IDProtocol.ACTIVITY_CODE_VERIFY_RE) {
                 Protocols.ActivityCodeVerifyRe codeVerifyRe = new Protocols.ActivityCodeVerifyRe();
                 codeVerifyRe.Deserialize(input);
                 if (codeVerifyRe.retcode == 0) {

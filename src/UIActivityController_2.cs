@@ -51,9 +51,9 @@ public class UIActivityController_2 : MonoBehaviour {
         }
 
         long currentTime               = User.Instance.userInfo.currentServerTime;
-        _day                           = (int)(currentTime / (24 * 3600 * 1000));
+        _day                           = (int)(currentTime / Config.ONE_DAY);
         _index                         = 0;
-        int lastDay                    = PlayerPrefs.GetInt("LoginLastDay", -1);
+        int lastDay                    = PlayerPrefs.GetInt(Config.LoginLastDay, -1);
         while (true) {
             if (lastDay == -1) {
                 break;
@@ -61,7 +61,7 @@ public class UIActivityController_2 : MonoBehaviour {
             if (_day - lastDay > 1) {
                 break;
             }
-            int firstDay               = PlayerPrefs.GetInt("LoginFirstDay", -1);
+            int firstDay               = PlayerPrefs.GetInt(Config.LoginFirstDay, -1);
             if (firstDay == -1) {
                 break;
             }
@@ -112,9 +112,9 @@ public class UIActivityController_2 : MonoBehaviour {
             List<Gift> giftList             = new List<Gift>();
             giftList.Add(_gift);
             ItemManager.SaveGift(giftList);
-            PlayerPrefs.SetInt("LoginLastDay", _day);
+            PlayerPrefs.SetInt(Config.LoginLastDay, _day);
             if (_index == 0) {
-                PlayerPrefs.SetInt("LoginFirstDay", _day);
+                PlayerPrefs.SetInt(Config.LoginFirstDay, _day);
             }
             PlayerPrefs.Save();
         }

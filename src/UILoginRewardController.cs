@@ -52,12 +52,12 @@ public class UILoginRewardController : MonoBehaviour
     {
         long serverTime = User.Instance.userInfo.currentServerTime;
 
-        _day = (int)(serverTime / 86400000L);
+        _day = (int)(serverTime / Config.ONE_DAY);
 
         _index = 0;
         while (true)
         {
-            int lastLoginDay = PlayerPrefs.GetInt("LoginLastDay", -1);
+            int lastLoginDay = PlayerPrefs.GetInt(Config.LoginLastDay, -1);
             if (lastLoginDay == -1)
             {
                 break;
@@ -68,7 +68,7 @@ public class UILoginRewardController : MonoBehaviour
                 break;
             }
 
-            int firstLoginDay = PlayerPrefs.GetInt("LoginFirstDay", -1);
+            int firstLoginDay = PlayerPrefs.GetInt(Config.LoginFirstDay, -1);
             if (firstLoginDay == -1)
             {
                 break;
@@ -127,10 +127,10 @@ public class UILoginRewardController : MonoBehaviour
             List<Gift> _list = new List<Gift>();
             _list.Add(_gift);
             ItemManager.SaveGift(_list);
-            PlayerPrefs.SetInt("LoginLastDay", _day);
+            PlayerPrefs.SetInt(Config.LoginLastDay, _day);
             if (_index == 0)
             {
-                PlayerPrefs.SetInt("LoginFirstDay", _day);
+                PlayerPrefs.SetInt(Config.LoginFirstDay, _day);
             }
             PlayerPrefs.Save();
         }

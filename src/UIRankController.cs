@@ -220,7 +220,7 @@ public class UIRankController : MonoBehaviour
             {
                 Protocols.Util.BinaryInputStream input = new Protocols.Util.BinaryInputStream(www.bytes);
                 int type = input.ReadInt();
-                if (type != 2001)
+                if (type != Protocols.IDGame.SAVE_ROLE_RE)
                 {
                     Debug.Log("ReportScore type error : " + type);
                     input.Close();
@@ -303,7 +303,7 @@ public class UIRankController : MonoBehaviour
             {
                 Protocols.Util.BinaryInputStream input = new Protocols.Util.BinaryInputStream(www.bytes);
                 int type = input.ReadInt();
-                if (type != 2004)
+                if (type != Protocols.IDGame.GET_RANK_RE)
                 {
                     Debug.Log("GetRank type error " + type);
                     input.Close();

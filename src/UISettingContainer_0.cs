@@ -22,15 +22,15 @@ public class UISettingContainer_0 : MonoBehaviour
 
     public static bool CheckSound()
     {
-        bool sound = PlayerPrefs.GetInt("setting_sound", 1) == 1;
-        PlayerPrefs.SetInt("setting_sound", ((sound) ? 1 : 0));
+        bool sound = PlayerPrefs.GetInt(Config.SETTING_SOUND, 1) == 1;
+        PlayerPrefs.SetInt(Config.SETTING_SOUND, ((sound) ? 1 : 0));
         return sound;
     }
 
     public static bool CheckMusic()
     {
-        bool open = PlayerPrefs.GetInt("setting_music", 1) == 1;
-        PlayerPrefs.SetInt("setting_music", ((open) ? 1 : 0));
+        bool open = PlayerPrefs.GetInt(Config.SETTING_MUSIC, 1) == 1;
+        PlayerPrefs.SetInt(Config.SETTING_MUSIC, ((open) ? 1 : 0));
         return open;
     }
 
@@ -40,13 +40,13 @@ public class UISettingContainer_0 : MonoBehaviour
         int iOpen = isOpen ? 1 : 0;
         if (UIToggle.current.name == "Toggle_0")
         {
-            PlayerPrefs.SetInt("setting_sound", iOpen);
+            PlayerPrefs.SetInt(Config.SETTING_SOUND, iOpen);
             AudioManager.instance.isSoundEnable = isOpen;
 
         }
         else if (UIToggle.current.name == "Toggle_1")
         {
-            PlayerPrefs.SetInt("setting_music", iOpen);
+            PlayerPrefs.SetInt(Config.SETTING_MUSIC, iOpen);
             AudioManager.instance.isMusicEnable = isOpen;
             AudioManager.instance.ToggleMusic(isOpen);
         }
