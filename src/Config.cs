@@ -8,7 +8,7 @@ public class Config {
 	public const int FACTOR_VALUE = 2;
 
 
-	// physic
+	// back key
 	public const int TAG_NOTHING = 0;
 	public const int TAG_QUIT = 1;
 	public const int TAG_PAUSE = 2;
@@ -67,7 +67,7 @@ public class Config {
 	public const string URL_NOTICE = "http://203.0.113.10:6200/operate/announcement.html?platform=";
 
 
-	public static int AlertViewZ = -4;
+	public static int AlertViewZ = INIT_ALERT_Z;
 	public const int INIT_ALERT_Z = -4;
 
 	#region 登录相关

@@ -53,7 +53,7 @@ public class GameAttribute : MonoBehaviour {
 	}
 
 	public bool isSinglePlay = true;
-	public int tagBack = 0;
+	public int tagBack = Config.TAG_NOTHING;
 
 	public bool isRewardScene = false;
 	public bool bSwipedScene = false;
@@ -94,9 +94,9 @@ public class GameAttribute : MonoBehaviour {
 
 	void Update() {
 		if(Input.GetKeyDown(KeyCode.Escape)) {
-			if(tagBack == 2) {
+			if(tagBack == Config.TAG_PAUSE) {
 				GameManager.instance.Pause();
-			} else if(tagBack == 1) {
+			} else if(tagBack == Config.TAG_QUIT) {
 				PlayerPrefs.Save ();
 				if(PlatformManager.platform == PlatformManager.PLATFORM_ANDROID_CM) {
 					AndroidCMManager.Instance.Exit();
@@ -437,7 +437,7 @@ public class GameAttribute : MonoBehaviour {
 	}
 
 	static public void ShowAlert(string content, string confirmTitle, global::EventDelegate confirmDelegate, global::EventDelegate closeDelegate, bool showCloseLable, bool force) {
-		if (!force && Config.AlertViewZ < -4) {
+		if (!force && Config.AlertViewZ < Config.INIT_ALERT_Z) {
 			return;
 		}
 
@@ -464,7 +464,7 @@ public class GameAttribute : MonoBehaviour {
 	}
 
 	static public void ShowAlertGift(List<Gift> list, global::EventDelegate confirmDelegate) {
-		if (Config.AlertViewZ < -4) {
+		if (Config.AlertViewZ < Config.INIT_ALERT_Z) {
 			return;
 		}
 
@@ -481,7 +481,7 @@ public class GameAttribute : MonoBehaviour {
 
     static public void ShowLoginReward()
     {
-        if (Config.AlertViewZ < -4)
+        if (Config.AlertViewZ < Config.INIT_ALERT_Z)
         {
             return;
         }

@@ -86,7 +86,7 @@ public class GameManager : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-        GameAttribute.instance.tagBack = 0;
+        GameAttribute.instance.tagBack = Config.TAG_NOTHING;
 
         //instance
         instance = this;
@@ -216,7 +216,7 @@ public class GameManager : MonoBehaviour {
     }
 
 	void OnApplicationPause(bool pauseStatus) {
-		if (pauseStatus == true && GameAttribute.instance.tagBack == 2 && TutorialController.Current == null && GameConfig.isRunning) {
+		if (pauseStatus == true && GameAttribute.instance.tagBack == Config.TAG_PAUSE && TutorialController.Current == null && GameConfig.isRunning) {
 			Pause();
 		}
 	}
@@ -550,7 +550,7 @@ public class GameManager : MonoBehaviour {
 
         this.Invoke("ResumeMusic", 1f); 
 
-		GameAttribute.instance.tagBack = 2;
+		GameAttribute.instance.tagBack = Config.TAG_PAUSE;
 	}
 
     private void ResumeMusic()
@@ -577,7 +577,7 @@ public class GameManager : MonoBehaviour {
             }
 
             //show end ui
-            GameAttribute.instance.tagBack = 0;
+            GameAttribute.instance.tagBack = Config.TAG_NOTHING;
 
             if (GUIController.instance != null) {
                 GUIController.instance.EnableEndUI();

@@ -73,7 +73,7 @@ public class HomeController : MonoBehaviour {
 		instance = this;
 		
 		GameAttribute.SetGameSpeed(1f);
-		GameAttribute.instance.tagBack = 1;
+		GameAttribute.instance.tagBack = Config.TAG_QUIT;
 		GameAttribute.instance.isRewardScene = false;
 		GameConfig.isRunning = false;
 		

@@ -15,7 +15,7 @@ public class UIActivityController : MonoBehaviour
     private void Start()
     {
         instance = this;
-        GameAttribute.instance.tagBack = 0;
+        GameAttribute.instance.tagBack = Config.TAG_NOTHING;
         uiToggles[_tabIndex].value = true;
 
         if (!Config.isNeedShowActivityCode)
@@ -34,7 +34,7 @@ public class UIActivityController : MonoBehaviour
     private void OnDestroy()
     {
         instance = null;
-        GameAttribute.instance.tagBack = 1;
+        GameAttribute.instance.tagBack = Config.TAG_QUIT;
     }
 
     void OnApplicationFocus(bool focusStatus)

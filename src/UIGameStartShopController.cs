@@ -119,7 +119,7 @@ public class UIGameStartShopController : MonoBehaviour {
 	public void ReadyToRun()
 	{
 		GUIController.instance.CloseStartShopUI();
-		GameAttribute.instance.tagBack = 2;
+		GameAttribute.instance.tagBack = Config.TAG_PAUSE;
 
 		if(idList[0]||idList[1]||idList[2]){
 			Invoke("UseProps", .1f);

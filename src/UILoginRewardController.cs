@@ -142,7 +142,7 @@ public class UILoginRewardController : MonoBehaviour
 
     private void ShowNotice()
     {
-        if (Config.AlertViewZ < -4) return;
+        if (Config.AlertViewZ < Config.INIT_ALERT_Z) return;
 
         GameObject prefab = Resources.Load("Prefabs/UI/NoticeUI") as GameObject;
         GameObject obj = GameObject.Instantiate(prefab) as GameObject;

@@ -9,13 +9,13 @@ public class UINoticeController : MonoBehaviour
 
     void Start()
     {
-        GameAttribute.instance.tagBack = 0;
+        GameAttribute.instance.tagBack = Config.TAG_NOTHING;
         StartCoroutine(InitWebView());
     }
 
     void OnDestroy()
     {
-        GameAttribute.instance.tagBack = 1;
+        GameAttribute.instance.tagBack = Config.TAG_QUIT;
     }
 
     void Update()
