@@ -141,7 +141,7 @@ public class RunTests : IDisposable
         SceneManager.sceneLoaded += Loaded;
         GameManager gm = Scene();
         Assert.True(EngineLoop.RunUntil(() => GameConfig.isRunning));
-        Assert.Equal((2, false), (game.tagBack, GUIController.instance.startShopUI.activeSelf));
+        Assert.Equal((Config.TAG_PAUSE, false), (game.tagBack, GUIController.instance.startShopUI.activeSelf));
         Frames(0.5f);
         Input.PressKey(KeyCode.D);
         Frames(0.5f);
@@ -356,6 +356,6 @@ public class RunTests : IDisposable
         Assert.True(EngineLoop.RunUntil(() => !left.ageless));
         hit.SendMessage("OnTriggerEnter", left.GetComponent<Collider>());
         Frames(0.1f);
-        Assert.Equal((0, true, true, 0), (left.life, left.isDead, gm.isGameOver, game.tagBack));
+        Assert.Equal((0, true, true, Config.TAG_NOTHING), (left.life, left.isDead, gm.isGameOver, game.tagBack));
     }
 }

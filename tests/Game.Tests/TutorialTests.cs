@@ -97,7 +97,7 @@ public class TutorialTests : IDisposable
     public void BackKeyAsksToQuitAtHomeAndPausesARun()
     {
         GameAttribute game = RunTests.Game();
-        game.tagBack = 1;
+        game.tagBack = Config.TAG_QUIT;
         Input.PressKey(KeyCode.Escape);
         EngineLoop.Frame();
         Assert.Equal(StringManager.Instance.stringMapper.sure_to_quit, World.Alert());
@@ -117,7 +117,7 @@ public class TutorialTests : IDisposable
         RunTests.Frames(2.5f);
         Assert.True(gm.isPause);
         RunTests.Frames(1);
-        Assert.Equal((false, false, 2), (gm.isPause, GUIController.instance.pauseUI.activeSelf, game.tagBack));
+        Assert.Equal((false, false, Config.TAG_PAUSE), (gm.isPause, GUIController.instance.pauseUI.activeSelf, game.tagBack));
         Assert.True(gm.GetCurDistance() > z);
     }
 
