@@ -252,7 +252,7 @@ public class GUIController : MonoBehaviour {
     {
         runUIController.BeginCountDown(countdown);
 
-        AudioManager.instance.PlaySound("countdown", 0.8f, 128, false);
+        AudioManager.instance.PlaySound("countdown", 0.8f, AudioManager.DefaultPriority, false);
     }
 
     public void ShowShopUI()

@@ -166,7 +166,7 @@ public class GameManager : MonoBehaviour {
 
         if (Input.GetKeyDown(KeyCode.M))
         {
-            playerControllerLeft.SetAgeless(3f);
+            playerControllerLeft.SetAgeless(PlayerController.AgelessDuration);
         }
 
 		if (Input.GetKeyDown(KeyCode.F))
@@ -344,7 +344,7 @@ public class GameManager : MonoBehaviour {
         playerControllerLeft = null;
         playerControllerRight = null;
 
-		GameObject obj1 = GameObject.Instantiate(Resources.Load("Prefabs/Player/Player_" + GameAttribute.instance.leftId) as GameObject, 
+		GameObject obj1 = GameObject.Instantiate(Resources.Load(GameConfig.UIKey + GameAttribute.instance.leftId) as GameObject, 
                 Vector3.zero, Quaternion.identity) as GameObject;
         playerControllerLeft = obj1.GetComponent<PlayerController>();
         playerControllerLeft.skinId = GameAttribute.instance.leftId;
@@ -359,7 +359,7 @@ public class GameManager : MonoBehaviour {
 
 		if (!gameAttribute.isSinglePlay)
 		{
-		    GameObject obj2 = GameObject.Instantiate(Resources.Load("Prefabs/Player/Player_" + GameAttribute.instance.rightId) as GameObject, 
+		    GameObject obj2 = GameObject.Instantiate(Resources.Load(GameConfig.UIKey + GameAttribute.instance.rightId) as GameObject, 
                     Vector3.zero, Quaternion.identity) as GameObject;
 		    playerControllerRight = obj2.GetComponent<PlayerController>();
             playerControllerRight.skinId = GameAttribute.instance.rightId;
@@ -439,12 +439,12 @@ public class GameManager : MonoBehaviour {
         playerControllerLeft = null;
         playerControllerRight = null;
 
-        GameObject obj1 = GameObject.Instantiate(Resources.Load("Prefabs/Player/Player_" + GameAttribute.instance.leftId) as GameObject,
+        GameObject obj1 = GameObject.Instantiate(Resources.Load(GameConfig.UIKey + GameAttribute.instance.leftId) as GameObject,
                 Vector3.zero, Quaternion.identity) as GameObject;
         playerControllerLeft = obj1.GetComponent<PlayerController>();
         playerControllerLeft.skinId = GameAttribute.instance.leftId;
         
-        GameObject obj2 = GameObject.Instantiate(Resources.Load("Prefabs/Player/Player_" + GameAttribute.instance.rightId) as GameObject,
+        GameObject obj2 = GameObject.Instantiate(Resources.Load(GameConfig.UIKey + GameAttribute.instance.rightId) as GameObject,
                 Vector3.zero, Quaternion.identity) as GameObject;
         playerControllerRight = obj2.GetComponent<PlayerController>();
         playerControllerRight.skinId = GameAttribute.instance.rightId;
@@ -664,11 +664,11 @@ public class GameManager : MonoBehaviour {
 
                         int numOffsets = 0;
 
-                        int rewardFactor = 200;
+                        int rewardFactor = GameConfig.Reward_Single_Value;
 
                         if (!GameAttribute.instance.isSinglePlay)
                         {
-                            rewardFactor = 300;
+                            rewardFactor = GameConfig.Reward_Muti_Value;
                         }
 
 
@@ -809,7 +809,7 @@ public class GameManager : MonoBehaviour {
     {
         if (GameAttribute.instance.isRewardScene)
         {
-            speed = 9f;
+            speed = GameConfig.Speed_Reward;
         } 
         else
         {
@@ -869,7 +869,7 @@ public class GameManager : MonoBehaviour {
         if ((playerControllerLeft != null && playerControllerLeft.GetCurOpeningPowerUpType() == OpeningPowerUpType.Opening_Sprint)
             || (playerControllerRight != null && playerControllerRight.GetCurOpeningPowerUpType() == OpeningPowerUpType.Opening_Sprint))
 		{
-			return 20f;
+			return GameConfig.OpeningSprintSpeed;
 		}
         else if ((playerControllerLeft != null && playerControllerLeft.GetCurPowerUpType() == PowerUpType.Adiwang)
             || (playerControllerRight != null && playerControllerRight.GetCurPowerUpType() == PowerUpType.Adiwang))

@@ -278,7 +278,7 @@ public class HomeController : MonoBehaviour {
 	
 	void SinglePlay() {
 		AudioManager.instance.PlayMusic("level", 0.2f);
-		AudioManager.instance.PlaySound("startgame", 1, 128, false); 
+		AudioManager.instance.PlaySound("startgame", 1, AudioManager.DefaultPriority, false); 
 		
 		GameAttribute.instance.isSinglePlay = true;
 		GameAttribute.instance.currentMode = GameAttribute.Mode.Single;
@@ -293,7 +293,7 @@ public class HomeController : MonoBehaviour {
 	
 	void MultiPlay() {
 		AudioManager.instance.PlayMusic("level", 0.3f);
-		AudioManager.instance.PlaySound("startgame", 1, 128, false); 
+		AudioManager.instance.PlaySound("startgame", 1, AudioManager.DefaultPriority, false); 
 		
 		GameAttribute.instance.isSinglePlay = false;
 		GameAttribute.instance.currentMode = GameAttribute.Mode.TwoPlayers;

@@ -142,7 +142,7 @@ public class LoginManager : MonoBehaviour
         output.WriteInt(login.type);
         login.Serialize(output);
 
-        WWW data = new WWW("http://203.0.113.10:6000/loginserver/", output.ToBytes());
+        WWW data = new WWW(Consts.URL_LOGIN, output.ToBytes());
 
         yield return data; // Wait until the download is done	
 

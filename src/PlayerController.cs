@@ -248,7 +248,7 @@ public class PlayerController : MonoBehaviour {
         StartCoroutine(CountDistanceScore());
 
         // 复活无敌3s
-        SetAgeless(3);
+        SetAgeless(AgelessDuration);
     }
 
     private IEnumerator UpdateAction() {
@@ -381,7 +381,7 @@ public class PlayerController : MonoBehaviour {
         }
         if (life > 0) {
             // 受伤无敌3s
-            SetAgeless(3);
+            SetAgeless(AgelessDuration);
         }
     }
 
@@ -519,7 +519,7 @@ public class PlayerController : MonoBehaviour {
                 if (otherPosition == Position.Right) {
                     if (ePatternerBumpDirection != BumpDirection.Left) {
                         //stay wall
-                        AudioManager.instance.PlaySound("crash", 0.3f, 128, false);
+                        AudioManager.instance.PlaySound("crash", 0.3f, AudioManager.DefaultPriority, false);
                         PerformMotion(MotionType.BumpRight);
                         bBumpRight = true;
                         bBumpBack = false;
@@ -531,7 +531,7 @@ public class PlayerController : MonoBehaviour {
                 } else {
                     if (Physics.Linecast(pos, posRight, out hit, layerMask.value)) {
                         //touch wall
-                        AudioManager.instance.PlaySound("crash", 0.3f, 128, false);
+                        AudioManager.instance.PlaySound("crash", 0.3f, AudioManager.DefaultPriority, false);
                         PerformMotion(MotionType.BumpRight);
                         bBumpRight = true;
                         bBumpBack = false;
@@ -548,7 +548,7 @@ public class PlayerController : MonoBehaviour {
                 if (otherPosition == Position.Left) {
                     if (ePatternerBumpDirection != BumpDirection.Right) {
                         //stay wall
-                        AudioManager.instance.PlaySound("crash", 0.3f, 128, false);
+                        AudioManager.instance.PlaySound("crash", 0.3f, AudioManager.DefaultPriority, false);
                         PerformMotion(MotionType.BumpLeft);
                         bBumpLeft = true;
                         bBumpBack = false;
@@ -560,7 +560,7 @@ public class PlayerController : MonoBehaviour {
                 } else {
                     if (Physics.Linecast(pos, posLeft, out hit, layerMask.value)) {
                         //touch wall
-                        AudioManager.instance.PlaySound("crash", 0.3f, 128, false);
+                        AudioManager.instance.PlaySound("crash", 0.3f, AudioManager.DefaultPriority, false);
                         PerformMotion(MotionType.BumpLeft);
                         bBumpLeft = true;
                         bBumpBack = false;
@@ -610,7 +610,7 @@ public class PlayerController : MonoBehaviour {
                 if (otherPosition == Position.Middle) {
                     if (ePatternerBumpDirection != BumpDirection.Left) {
                         //stay wall
-                        AudioManager.instance.PlaySound("crash", 0.3f, 128, false);
+                        AudioManager.instance.PlaySound("crash", 0.3f, AudioManager.DefaultPriority, false);
                         PerformMotion(MotionType.BumpRight);
                         bBumpRight = true;
                         bBumpBack = false;
@@ -622,7 +622,7 @@ public class PlayerController : MonoBehaviour {
                 } else {
                     if (Physics.Linecast(pos, posRight, out hit, layerMask.value)) {
                         //touch wall
-                        AudioManager.instance.PlaySound("crash", 0.3f, 128, false);
+                        AudioManager.instance.PlaySound("crash", 0.3f, AudioManager.DefaultPriority, false);
                         PerformMotion(MotionType.BumpRight);
                         bBumpRight = true;
                         bBumpBack = false;
@@ -636,7 +636,7 @@ public class PlayerController : MonoBehaviour {
                     }
                 }
             } else if (directInput == DirectionInput.Left) {
-                AudioManager.instance.PlaySound("crash", 0.3f, 128, false);
+                AudioManager.instance.PlaySound("crash", 0.3f, AudioManager.DefaultPriority, false);
                 PerformMotion(MotionType.BumpLeft);
                 bBumpLeft = true;
                 bBumpBack = false;
@@ -680,7 +680,7 @@ public class PlayerController : MonoBehaviour {
                 if (otherPosition == Position.Middle) {
                     if (ePatternerBumpDirection != BumpDirection.Right) {
                         //stay wall
-                        AudioManager.instance.PlaySound("crash", 0.3f, 128, false);
+                        AudioManager.instance.PlaySound("crash", 0.3f, AudioManager.DefaultPriority, false);
                         PerformMotion(MotionType.BumpLeft);
                         bBumpLeft = true;
                         bBumpBack = false;
@@ -692,7 +692,7 @@ public class PlayerController : MonoBehaviour {
                 } else {
                     if (Physics.Linecast(pos, posLeft, out hit, layerMask.value)) {
                         //touch wall
-                        AudioManager.instance.PlaySound("crash", 0.3f, 128, false);
+                        AudioManager.instance.PlaySound("crash", 0.3f, AudioManager.DefaultPriority, false);
                         PerformMotion(MotionType.BumpLeft);
                         bBumpLeft = true;
                         bBumpBack = false;
@@ -706,7 +706,7 @@ public class PlayerController : MonoBehaviour {
                     }
                 }
             } else if (directInput == DirectionInput.Right) {
-                AudioManager.instance.PlaySound("crash", 0.3f, 128, false);
+                AudioManager.instance.PlaySound("crash", 0.3f, AudioManager.DefaultPriority, false);
                 PerformMotion(MotionType.BumpRight);
                 bBumpRight = true;
                 bBumpBack = false;
@@ -836,7 +836,7 @@ public class PlayerController : MonoBehaviour {
             case MotionType.Jump:
                 if (CanTurnToMotion(curHash, MotionType.Jump)) {
                     if (AudioManager.instance != null)
-                        AudioManager.instance.PlaySound("jump", 0.8f, 128, false);
+                        AudioManager.instance.PlaySound("jump", 0.8f, AudioManager.DefaultPriority, false);
 
                     if (UnityEngine.Random.value < 0.5f) {
                         animator.CrossFade(NameHashUtil.jumpHash1, 0.1f);
@@ -867,14 +867,14 @@ public class PlayerController : MonoBehaviour {
     }
 
     private void CheckLane2() {
-        float a = _gyroValue * 70f;
-        if (a > 45f) {
-            a = 45f;
+        float rotateY = _gyroValue * 70f;
+        if (rotateY > GameConfig.MaxRotateY) {
+            rotateY = GameConfig.MaxRotateY;
         } 
-        if (a < -45f) {
-            a = -45f;
+        if (rotateY < -GameConfig.MaxRotateY) {
+            rotateY = -GameConfig.MaxRotateY;
         }
-        transform.localEulerAngles = new Vector3(0f, a, -_gyroValue * 20f);
+        transform.localEulerAngles = new Vector3(0f, rotateY, -_gyroValue * 20f);
 
         RaycastHit hit;
         LayerMask layerMask = (1 << LayerMask.NameToLayer("WallLayer"));

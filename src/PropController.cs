@@ -138,20 +138,20 @@ public class PropController : MonoBehaviour {
 		{
 		case PowerUpType.Chouma:
 			GameManager.instance.coinMultiply = 2;
-			AudioManager.instance.PlaySound("buff", 1f, 128);
+			AudioManager.instance.PlaySound("buff", 1f, AudioManager.DefaultPriority);
 			break;
 		case PowerUpType.Fangdumianju:
 			_playerController.life++;
-			AudioManager.instance.PlaySound("buff", 1f, 128);
+			AudioManager.instance.PlaySound("buff", 1f, AudioManager.DefaultPriority);
 			break;
 		case PowerUpType.Zhangyu:
-			AudioManager.instance.PlaySound("buff", 1f, 128);
+			AudioManager.instance.PlaySound("buff", 1f, AudioManager.DefaultPriority);
 			break;
 		case PowerUpType.Adiwang:
-			AudioManager.instance.PlaySound("debuff", 1f, 128);
+			AudioManager.instance.PlaySound("debuff", 1f, AudioManager.DefaultPriority);
 			break;
 		case PowerUpType.Tiekucha:
-			AudioManager.instance.PlaySound("debuff", 1f, 128);
+			AudioManager.instance.PlaySound("debuff", 1f, AudioManager.DefaultPriority);
 			break;
 		default:
 			break;

@@ -178,7 +178,7 @@ public class ScreenObstacleManager : MonoBehaviour
 					TweenScale.Begin(hit.collider.gameObject, 0.2f, Vector3.one * 0.1f);
 					Destroy(hit.collider.gameObject, 0.2f);
 				}
-				AudioManager.instance.PlaySound("disappear", 0.3f, 128);
+				AudioManager.instance.PlaySound("disappear", 0.3f, AudioManager.DefaultPriority);
 			}
 		}
 		if(onScreenSpots.Count <= 0 && !IsInvoking("EndCaping"))

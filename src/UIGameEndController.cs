@@ -34,7 +34,7 @@ public class UIGameEndController : MonoBehaviour {
 
     private void Start() {
         instance                        = this;
-        AudioManager.instance.PlaySound("lose", 0.8f, 128, false);
+        AudioManager.instance.PlaySound("lose", 0.8f, AudioManager.DefaultPriority, false);
 
         respawnMoneyArray               = new List<int>();
 

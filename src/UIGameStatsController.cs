@@ -237,7 +237,7 @@ public class UIGameStatsController : MonoBehaviour
                 AudioManager.instance.PlayMusic("level", 0.3f);
                 Invoke("PlayMusic", 3);
 
-                AudioManager.instance.PlaySound("win", 0.8f, 128);
+                AudioManager.instance.PlaySound("win", 0.8f, AudioManager.DefaultPriority);
             }
             else
             {
