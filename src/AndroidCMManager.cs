@@ -27,8 +27,7 @@ public class AndroidCMManager : MonoBehaviour
 
     public bool CheckGameBackgroundMusic()
     {
-        bool resust = CmBillingAndroid.IsMusicEnabled();
-        return resust;
+        return CmBillingAndroid.IsMusicEnabled();
     }
 
     public void BuyItem(int index)

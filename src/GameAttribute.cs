@@ -412,7 +412,7 @@ public class GameAttribute : MonoBehaviour {
 		return (int)(time - startTime).TotalSeconds;
 	}
 
-	static public void ShowAlert(string content, global::EventDelegate confirmDelegate) {
+	static public void ShowAlert(string content, EventDelegate confirmDelegate) {
 		ShowAlert (content, string.Empty, confirmDelegate);
 	}
 
@@ -424,19 +424,19 @@ public class GameAttribute : MonoBehaviour {
 		ShowAlert (content, confirmTitle, null, null);
 	}
 
-	static public void ShowAlert(string content, string confirmTitle, global::EventDelegate confirmDelegate) {
+	static public void ShowAlert(string content, string confirmTitle, EventDelegate confirmDelegate) {
 		ShowAlert (content, confirmTitle, confirmDelegate, null);
 	}
 
-	static public void ShowAlert(string content, string confirmTitle, global::EventDelegate confirmDelegate, global::EventDelegate closeDelegate) {
+	static public void ShowAlert(string content, string confirmTitle, EventDelegate confirmDelegate, EventDelegate closeDelegate) {
 		ShowAlert (content, confirmTitle, confirmDelegate, closeDelegate, false, false);
 	}
 
-	static public void ShowAlert(string content, string confirmTitle, global::EventDelegate confirmDelegate, global::EventDelegate closeDelegate, bool showCloseLable) {
+	static public void ShowAlert(string content, string confirmTitle, EventDelegate confirmDelegate, EventDelegate closeDelegate, bool showCloseLable) {
 		ShowAlert (content, confirmTitle, confirmDelegate, closeDelegate, showCloseLable, false);
 	}
 
-	static public void ShowAlert(string content, string confirmTitle, global::EventDelegate confirmDelegate, global::EventDelegate closeDelegate, bool showCloseLable, bool force) {
+	static public void ShowAlert(string content, string confirmTitle, EventDelegate confirmDelegate, EventDelegate closeDelegate, bool showCloseLable, bool force) {
 		if (!force && Config.AlertViewZ < Config.INIT_ALERT_Z) {
 			return;
 		}
@@ -463,7 +463,7 @@ public class GameAttribute : MonoBehaviour {
 		ShowAlertGift (list, null);
 	}
 
-	static public void ShowAlertGift(List<Gift> list, global::EventDelegate confirmDelegate) {
+	static public void ShowAlertGift(List<Gift> list, EventDelegate confirmDelegate) {
 		if (Config.AlertViewZ < Config.INIT_ALERT_Z) {
 			return;
 		}
