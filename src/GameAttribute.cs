@@ -161,9 +161,9 @@ public class GameAttribute : MonoBehaviour {
 	}
 
 	public bool UpdateHighScore(int score, Mode mode) {
-		int s = PlayerPrefs.GetInt(Config.PRE_KEY_MODE + mode, 0);
+		int highScore = PlayerPrefs.GetInt(Config.PRE_KEY_MODE + mode, 0);
 
-		if(score > s) {
+		if(score > highScore) {
 			PlayerPrefs.SetInt(Config.PRE_KEY_MODE + mode, score);
 			return true;
 		} else {

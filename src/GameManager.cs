@@ -90,8 +90,8 @@ public class GameManager : MonoBehaviour {
 
         //instance
         instance = this;
-        int extraSprintDistance = GameAttribute.instance.GetNormalValue(501);
-        openingSprintDuration = openingSprintDuration + extraSprintDistance;
+        int sprintLevel = GameAttribute.instance.GetNormalValue(501);
+        openingSprintDuration = openingSprintDuration + sprintLevel;
         
         CheckGameLevel();
         //speed related
@@ -316,8 +316,8 @@ public class GameManager : MonoBehaviour {
             {
 				if (!GameAttribute.instance.HasTwoPlayersTutorial)
 				{
-                    GameObject singleTutorialObj = Resources.Load("Prefabs/Tutorial/tutorial_multi_gesture") as GameObject;
-                    GameObject tutorialRes = Instantiate(singleTutorialObj) as GameObject;
+                    GameObject multiTutorialObj = Resources.Load("Prefabs/Tutorial/tutorial_multi_gesture") as GameObject;
+                    GameObject tutorialRes = Instantiate(multiTutorialObj) as GameObject;
                     tutorialRes.transform.position = new Vector3(0, 0, 30);
 
                     GameAttribute.ShowAlert(
@@ -334,7 +334,7 @@ public class GameManager : MonoBehaviour {
 
                 Dictionary<string, string> dic = new Dictionary<string, string>();
                 dic["type"] = StringManager.Instance.stringMapper.double_mode;
-                dic["player_type"] = (GameAttribute.instance.leftId + "_" + GameAttribute.instance.rightId).ToString();
+                dic["player_type"] = GameAttribute.instance.leftId + "_" + GameAttribute.instance.rightId;
 			}
 		}
 	}
@@ -344,9 +344,9 @@ public class GameManager : MonoBehaviour {
         playerControllerLeft = null;
         playerControllerRight = null;
 
-		GameObject obj1 = GameObject.Instantiate(Resources.Load(GameConfig.UIKey + GameAttribute.instance.leftId) as GameObject, 
+		GameObject leftPlayerObj = GameObject.Instantiate(Resources.Load(GameConfig.UIKey + GameAttribute.instance.leftId) as GameObject, 
                 Vector3.zero, Quaternion.identity) as GameObject;
-        playerControllerLeft = obj1.GetComponent<PlayerController>();
+        playerControllerLeft = leftPlayerObj.GetComponent<PlayerController>();
         playerControllerLeft.skinId = GameAttribute.instance.leftId;
         playerControllerLeft.positionStand = PlayerController.Position.Middle;
         playerControllerHost = playerControllerLeft;
@@ -359,9 +359,9 @@ public class GameManager : MonoBehaviour {
 
 		if (!gameAttribute.isSinglePlay)
 		{
-		    GameObject obj2 = GameObject.Instantiate(Resources.Load(GameConfig.UIKey + GameAttribute.instance.rightId) as GameObject, 
+		    GameObject rightPlayerObj = GameObject.Instantiate(Resources.Load(GameConfig.UIKey + GameAttribute.instance.rightId) as GameObject, 
                     Vector3.zero, Quaternion.identity) as GameObject;
-		    playerControllerRight = obj2.GetComponent<PlayerController>();
+		    playerControllerRight = rightPlayerObj.GetComponent<PlayerController>();
             playerControllerRight.skinId = GameAttribute.instance.rightId;
 		    playerControllerLeft.positionStand = PlayerController.Position.Left;
 		    playerControllerRight.positionStand = PlayerController.Position.Right;
@@ -439,14 +439,14 @@ public class GameManager : MonoBehaviour {
         playerControllerLeft = null;
         playerControllerRight = null;
 
-        GameObject obj1 = GameObject.Instantiate(Resources.Load(GameConfig.UIKey + GameAttribute.instance.leftId) as GameObject,
+        GameObject leftPlayerObj = GameObject.Instantiate(Resources.Load(GameConfig.UIKey + GameAttribute.instance.leftId) as GameObject,
                 Vector3.zero, Quaternion.identity) as GameObject;
-        playerControllerLeft = obj1.GetComponent<PlayerController>();
+        playerControllerLeft = leftPlayerObj.GetComponent<PlayerController>();
         playerControllerLeft.skinId = GameAttribute.instance.leftId;
         
-        GameObject obj2 = GameObject.Instantiate(Resources.Load(GameConfig.UIKey + GameAttribute.instance.rightId) as GameObject,
+        GameObject rightPlayerObj = GameObject.Instantiate(Resources.Load(GameConfig.UIKey + GameAttribute.instance.rightId) as GameObject,
                 Vector3.zero, Quaternion.identity) as GameObject;
-        playerControllerRight = obj2.GetComponent<PlayerController>();
+        playerControllerRight = rightPlayerObj.GetComponent<PlayerController>();
         playerControllerRight.skinId = GameAttribute.instance.rightId;
 
 
@@ -814,12 +814,12 @@ public class GameManager : MonoBehaviour {
         else
         {
             float totalDistance = GameStateManager.TotalDistance;
-            float temp = GameConfig.GetPlayerSpeed(totalDistance);
-            if (temp > speed)
+            float newSpeed = GameConfig.GetPlayerSpeed(totalDistance);
+            if (newSpeed > speed)
             {
                 guiController.ShowSpeedUp();
             }
-            speed = temp;
+            speed = newSpeed;
         }
     }
 	
@@ -1010,9 +1010,9 @@ public class GameManager : MonoBehaviour {
 		    playerControllerRight.EndOpeningPowerup(OpeningPowerUpType.Opening_Sprint);
 		}
 
-		int extraSprintDistance = GameAttribute.instance.GetNormalValue(501);
-		ItemNormal temp = (ItemNormal)ItemManager.Instance.GetItemById(501);
-		float effect = temp.CostDesList(extraSprintDistance);
+		int sprintLevel = GameAttribute.instance.GetNormalValue(501);
+		ItemNormal sprintItem = (ItemNormal)ItemManager.Instance.GetItemById(501);
+		float effect = sprintItem.CostDesList(sprintLevel);
 		
 		if (effect > 0) {
 			distance = effect - GetCurDistance();

@@ -1009,13 +1009,13 @@ public class HomeController : MonoBehaviour {
 		}
 		
 		GameObject load = Resources.Load("Prefabs/UI/Shop/ShopUI") as GameObject;
-		GameObject scenes = GameObject.Instantiate(load) as GameObject;
+		GameObject shopUI = GameObject.Instantiate(load) as GameObject;
 	
-		scenes.transform.parent = root.gameObject.transform ;
-		scenes.transform.localPosition = new Vector3(0,0,-500);
-		scenes.transform.localScale = Vector3.one;
+		shopUI.transform.parent = root.gameObject.transform ;
+		shopUI.transform.localPosition = new Vector3(0,0,-500);
+		shopUI.transform.localScale = Vector3.one;
 		
-		scenes.GetComponent<UIShopController>().SetDefaultTab(defaultTab);
+		shopUI.GetComponent<UIShopController>().SetDefaultTab(defaultTab);
 	}
 	
 	public void ShowSetting() {
@@ -1028,11 +1028,11 @@ public class HomeController : MonoBehaviour {
 		}
 		
 		GameObject load = Resources.Load("Prefabs/UI/SettingUI") as GameObject;
-		GameObject scenes = GameObject.Instantiate(load) as GameObject;
+		GameObject settingUI = GameObject.Instantiate(load) as GameObject;
 	
-		scenes.transform.parent = root.gameObject.transform ;
-		scenes.transform.localPosition = new Vector3(0,0,0);
-		scenes.transform.localScale = Vector3.one;
+		settingUI.transform.parent = root.gameObject.transform ;
+		settingUI.transform.localPosition = new Vector3(0,0,0);
+		settingUI.transform.localScale = Vector3.one;
 	}
 	
 	public void ShowRank() {
@@ -1046,21 +1046,21 @@ public class HomeController : MonoBehaviour {
 		}
 		
 		GameObject load = Resources.Load("Prefabs/UI/RankUI") as GameObject;
-		GameObject scenes = GameObject.Instantiate(load) as GameObject;
+		GameObject rankUI = GameObject.Instantiate(load) as GameObject;
 	
-		scenes.transform.parent = root.gameObject.transform ;
-		scenes.transform.localPosition = new Vector3(0,0,-500);
-		scenes.transform.localScale = Vector3.one;
+		rankUI.transform.parent = root.gameObject.transform ;
+		rankUI.transform.localPosition = new Vector3(0,0,-500);
+		rankUI.transform.localScale = Vector3.one;
 	}
 	
 	public void ShowNotice() {
 		
 		GameObject load = Resources.Load("Prefabs/UI/ActivityUI") as GameObject;
-		GameObject scenes = GameObject.Instantiate(load) as GameObject;
+		GameObject activityUI = GameObject.Instantiate(load) as GameObject;
 	
-		scenes.transform.parent = root.gameObject.transform ;
-		scenes.transform.localPosition = new Vector3(0,0,-500);
-		scenes.transform.localScale = Vector3.one;
+		activityUI.transform.parent = root.gameObject.transform ;
+		activityUI.transform.localPosition = new Vector3(0,0,-500);
+		activityUI.transform.localScale = Vector3.one;
 	}
 	
 	public void ShowMoreGames() {

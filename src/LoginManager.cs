@@ -434,12 +434,12 @@ public class LoginManager : MonoBehaviour
                             using (FileStream streamWriter = File.Create(binPath))
                             {
                                 int size = 2048;
-                                byte[] data2 = new byte[2048];
+                                byte[] buffer = new byte[2048];
                                 while (true)
                                 {
-                                    size = zipStream.Read(data2, 0, data2.Length);
+                                    size = zipStream.Read(buffer, 0, buffer.Length);
 
-                                    if (size > 0) streamWriter.Write(data2, 0, size);
+                                    if (size > 0) streamWriter.Write(buffer, 0, size);
                                     else break;
                                 }
                             }

@@ -22,31 +22,31 @@ public class PlayerFxController : MonoBehaviour {
 		tSelfTransform = transform;
 		hPlayerController = tSelfTransform.GetComponent<PlayerController>();
 
-		Transform tCoinFxTransform = tSelfTransform.Find("FxPos/CoinFx/Fx");
-		if(tCoinFxTransform != null)
+		Transform tFxTransform = tSelfTransform.Find("FxPos/CoinFx/Fx");
+		if(tFxTransform != null)
 		{
-			coinFx = tCoinFxTransform.GetComponent<ParticleSystem>();
+			coinFx = tFxTransform.GetComponent<ParticleSystem>();
 			coinFx.Stop(true);
 		}
 		
-		tCoinFxTransform = Search(tSelfTransform, "ZhangyuFx");
-		if(tCoinFxTransform != null)
+		tFxTransform = Search(tSelfTransform, "ZhangyuFx");
+		if(tFxTransform != null)
 		{
-			zhangyuFx = tCoinFxTransform.GetComponent<ParticleSystem>();
+			zhangyuFx = tFxTransform.GetComponent<ParticleSystem>();
 			zhangyuFx.Stop(true);
 		}
 		
-		tCoinFxTransform = tSelfTransform.Find("FxPos/FangdumianjuFx/Fx");
-		if(tCoinFxTransform != null)
+		tFxTransform = tSelfTransform.Find("FxPos/FangdumianjuFx/Fx");
+		if(tFxTransform != null)
 		{
-			fangdumianjuFx = tCoinFxTransform.gameObject;
+			fangdumianjuFx = tFxTransform.gameObject;
 			fangdumianjuFx.SetActive(false);
 		}
 		
-		tCoinFxTransform = tSelfTransform.Find("FxPos/NegativeFx/Fx");
-		if(tCoinFxTransform != null)
+		tFxTransform = tSelfTransform.Find("FxPos/NegativeFx/Fx");
+		if(tFxTransform != null)
 		{
-			negativeFx = tCoinFxTransform.gameObject;
+			negativeFx = tFxTransform.gameObject;
 			negativeFx.SetActive(false);
 		}
 		

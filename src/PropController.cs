@@ -182,11 +182,11 @@ public class PropController : MonoBehaviour {
 		}
 		eUsedPowerupType = type;
 		GUIController.instance.EndUsePowerUp(_playerController);
-		PlayerController p = GameManager.instance.GetParterner (_playerController);
+		PlayerController partner = GameManager.instance.GetParterner (_playerController);
 		switch(type)
 		{
 		case PowerUpType.Chouma:
-			if(p == null || p.GetCurPowerUpType() != PowerUpType.Chouma)
+			if(partner == null || partner.GetCurPowerUpType() != PowerUpType.Chouma)
 			{
 				GameManager.instance.coinMultiply = 1;
 			}
@@ -203,7 +203,7 @@ public class PropController : MonoBehaviour {
 		
 		if(_playerFxController != null)
 		{
-			if(eCurPowerupType == PowerUpType.Chouma && p != null && p.GetCurPowerUpType() == PowerUpType.Chouma)
+			if(eCurPowerupType == PowerUpType.Chouma && partner != null && partner.GetCurPowerUpType() == PowerUpType.Chouma)
 			{
 				
 			}

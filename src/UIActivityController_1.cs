@@ -69,17 +69,17 @@ public class UIActivityController_1 : MonoBehaviour {
                     User.Instance.userInfo = null;
                     LoginManager.Instance.LoginUserServer();
                 } else {
-                    string resId           = StringManager.Instance.stringMapper.net_error;
+                    string message         = StringManager.Instance.stringMapper.net_error;
                     if (codeVerifyRe.retcode == 12) {
-                        resId              = StringManager.Instance.stringMapper.invalid_code;
+                        message            = StringManager.Instance.stringMapper.invalid_code;
                     } else if (codeVerifyRe.retcode == 13) {
-                        resId              = StringManager.Instance.stringMapper.code_has_used;
+                        message            = StringManager.Instance.stringMapper.code_has_used;
                     } else if (codeVerifyRe.retcode == 14) {
-                        resId              = StringManager.Instance.stringMapper.code_time_out;
+                        message            = StringManager.Instance.stringMapper.code_time_out;
                     } else if (codeVerifyRe.retcode == 15) {
-                        resId              = StringManager.Instance.stringMapper.db_error;
+                        message            = StringManager.Instance.stringMapper.db_error;
                     }
-                    GameAttribute.ShowAlert(resId, StringManager.Instance.stringMapper.confirm);
+                    GameAttribute.ShowAlert(message, StringManager.Instance.stringMapper.confirm);
                 }
             }
             input.Close();

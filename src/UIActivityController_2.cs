@@ -78,17 +78,17 @@ public class UIActivityController_2 : MonoBehaviour {
         _index                         = _index % list.Count;
         while (_index < 0)             _index += list.Count;
 
-        float s                        = Screen.width * 1.0f / Screen.height / 1.5f;
+        float ratio                    = Screen.width * 1.0f / Screen.height / 1.5f;
 
-        s                              = Mathf.Min(1.0f, s);
+        ratio                          = Mathf.Min(1.0f, ratio);
         for (int i = 0; i < list.Count; i++) {
             GameObject item            = GameObject.Instantiate(Resources.Load("Prefabs/UI/LoginRewardItem") as GameObject);
             item.transform.parent      = parent;
-            item.transform.localScale  = new Vector3(s, s, s);
+            item.transform.localScale  = new Vector3(ratio, ratio, ratio);
             if (i < 4) {
-                item.transform.localPosition = new Vector3((i % 4 * 2 - 3) * 90 * s, 100, 0);
+                item.transform.localPosition = new Vector3((i % 4 * 2 - 3) * 90 * ratio, 100, 0);
             } else {
-                item.transform.localPosition = new Vector3((i % 4 - 1) * 180 * s, -110, 0);
+                item.transform.localPosition = new Vector3((i % 4 - 1) * 180 * ratio, -110, 0);
             }
             UILoginRewardItemController controller = item.GetComponent<UILoginRewardItemController>();
             controller.SetData(list[i]);
@@ -104,7 +104,7 @@ public class UIActivityController_2 : MonoBehaviour {
             }
         }
 
-        parent.GetComponent<UITexture>().width = (int)(180 * s * 4.4);
+        parent.GetComponent<UITexture>().width = (int)(180 * ratio * 4.4);
     }
 
     public void OnSubmitClicked() {

@@ -123,13 +123,13 @@ public class UIRankController : MonoBehaviour
                 //填充list
                 for (int i = 0; i < count; ++i)
                 {
-                    var pfb = Instantiate(Resources.Load("Prefabs/UI/RankCell") as GameObject) as GameObject;
-                    pfb.transform.parent = grid.transform;
-                    pfb.transform.localScale = Vector3.one;
-                    pfb.transform.localPosition = Vector3.zero;
-                    pfb.GetComponent<UISprite>().width = (int)_width;
-                    pfb.GetComponent<UIRankCellController>().Display(i, rankList[i]);
-                    pfb.GetComponent<UIRankCellController>().EnableSelf(selfRankData != null && selfRankData.rank == rankList[i].rank && !string.IsNullOrEmpty(selfRankData.userName) && selfRankData.userName.Equals(rankList[i].userName));
+                    var cell = Instantiate(Resources.Load("Prefabs/UI/RankCell") as GameObject) as GameObject;
+                    cell.transform.parent = grid.transform;
+                    cell.transform.localScale = Vector3.one;
+                    cell.transform.localPosition = Vector3.zero;
+                    cell.GetComponent<UISprite>().width = (int)_width;
+                    cell.GetComponent<UIRankCellController>().Display(i, rankList[i]);
+                    cell.GetComponent<UIRankCellController>().EnableSelf(selfRankData != null && selfRankData.rank == rankList[i].rank && !string.IsNullOrEmpty(selfRankData.userName) && selfRankData.userName.Equals(rankList[i].userName));
                 }
                 grid.Reposition();
                 scrollView.ResetPosition();

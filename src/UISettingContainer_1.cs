@@ -32,23 +32,23 @@ public class UISettingContainer_1 : MonoBehaviour
 
     private int _page;
     private int _pageCount;
-    private bool _isNeedRet;
+    private bool _isNeedReset;
 
 	// Use this for initialization
 	void Start ()
 	{
         _page = 0;
         _pageCount = titleArray.Length;
-        _isNeedRet = false;
+        _isNeedReset = false;
         Display(_page);
 	}
 
     void LateUpdate()
     {
-        if (_isNeedRet)
+        if (_isNeedReset)
         {
             ResetOffset();
-            _isNeedRet = false;
+            _isNeedReset = false;
         }
     }
 
@@ -57,7 +57,7 @@ public class UISettingContainer_1 : MonoBehaviour
         if (_page > 0)
         {
             --_page;
-            _isNeedRet = true;
+            _isNeedReset = true;
             Display(_page);
         }
     }
@@ -67,7 +67,7 @@ public class UISettingContainer_1 : MonoBehaviour
         if (_page < _pageCount - 1)
         {
             ++_page;
-            _isNeedRet = true;
+            _isNeedReset = true;
             Display(_page);
         }
     }

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 public class UIShopCellNormalController : MonoBehaviour {
-	private const string PRE_NAME_MALE = "Prefabs/UI/Shop/UI_Player_";
+	private const string PRE_NAME_PLAYER = "Prefabs/UI/Shop/UI_Player_";
 	
 
 	public UILabel labelName;
@@ -41,14 +41,14 @@ public class UIShopCellNormalController : MonoBehaviour {
 			middleWidgets.btnSwitch.GetComponentInChildren<TweenAlpha>().enabled = false;
 			middleWidgets.btnSwitch.onClick.Add (new EventDelegate (OnSwitchClicked));
 
-			string path = PRE_NAME_MALE + item.id;
+			string path = PRE_NAME_PLAYER + item.id;
 
 			Object obj = Resources.Load(path) as GameObject;
-			GameObject rb1 = GameObject.Instantiate(obj) as GameObject;
-			rb1.transform.parent = middleWidgets.posOfModel.transform;
-			rb1.transform.localPosition = new Vector3(0, 0, 0);
-			rb1.transform.localRotation = (obj as GameObject).transform.localRotation;
-			rb1.transform.localScale = (obj as GameObject).transform.localScale;
+			GameObject model = GameObject.Instantiate(obj) as GameObject;
+			model.transform.parent = middleWidgets.posOfModel.transform;
+			model.transform.localPosition = new Vector3(0, 0, 0);
+			model.transform.localRotation = (obj as GameObject).transform.localRotation;
+			model.transform.localScale = (obj as GameObject).transform.localScale;
 		} else if (itemType == ItemType.IN_GAME || itemType == ItemType.START_GAME) {
 			middleWidgets.spriteIcon.spriteName = "daoju_" + item.id;
 			middleWidgets.spriteIcon.MakePixelPerfect();

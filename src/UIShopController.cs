@@ -13,7 +13,7 @@ public class UIShopController : MonoBehaviour {
 	public static UIShopController instance;
 
 	public UIToggle[] uiToggles = new UIToggle[Count_Tab];
-	private GameObject[] shopCells = new GameObject[Count_Tab];
+	private GameObject[] shopTables = new GameObject[Count_Tab];
 	// Use this for initialization
 	void Start () {
 		instance = this;
@@ -29,14 +29,14 @@ public class UIShopController : MonoBehaviour {
 	IEnumerator Init () {
 		yield return new WaitForSeconds(0.5f * Time.timeScale);
 		//instantialize six tab
-		for(int i = 0; i < shopCells.Length; i++) {
+		for(int i = 0; i < shopTables.Length; i++) {
 			Object obj = Resources.Load("Prefabs/UI/Shop/ShopTableUI") as GameObject;
 			GameObject ui = GameObject.Instantiate(obj) as GameObject;
 			ui.transform.localPosition = new Vector3(0, 0, 0);
 			ui.transform.localScale = Vector3.one;
 			ui.transform.GetComponent<UIShopTableController>().shopController = this;
 			ui.transform.GetComponent<UIShopTableController>().SetTab(i);
-			shopCells[i] = ui;
+			shopTables[i] = ui;
 			NGUITools.SetActive(ui, false);
 		}
 
@@ -51,8 +51,8 @@ public class UIShopController : MonoBehaviour {
 	public void OnCloseClicked() {
 		Destroy(gameObject);
 		GameAttribute.DismissLoading();
-		for(int i = 0; i < shopCells.Length; i++) {
-			Destroy(shopCells[i]);
+		for(int i = 0; i < shopTables.Length; i++) {
+			Destroy(shopTables[i]);
 		}
 		Resources.UnloadUnusedAssets();
 	}
@@ -67,10 +67,10 @@ public class UIShopController : MonoBehaviour {
 	}
 	IEnumerator SwitchTab(int which) {
 		yield return new WaitForEndOfFrame();
-		NGUITools.SetActive(shopCells[which], true);
-		dragCamera.draggableCamera = shopCells[which].GetComponent<UIShopTableController>().camera;
+		NGUITools.SetActive(shopTables[which], true);
+		dragCamera.draggableCamera = shopTables[which].GetComponent<UIShopTableController>().camera;
 		if(_tabIndex != which && _tabIndex != -1) {
-			NGUITools.SetActive(shopCells[_tabIndex], false);
+			NGUITools.SetActive(shopTables[_tabIndex], false);
 		}
 		_tabIndex = which;
 		GameAttribute.DismissLoading();

@@ -47,34 +47,34 @@ public class UIShopTableController : MonoBehaviour {
 		_offsetX = 8;
 		camera.transform.localPosition = new Vector3(_offsetX, offsetY, camera.transform.localPosition.z);
 		//load different kind of ui
-		Object rpb = null;
+		Object middlePrefab = null;
 		float width = 0;
 		if(_tabIndex < 4) {
 			List<ItemNormal> items = null;
 			switch(_tabIndex) {
 			case 0:
 				items = ItemManager.Instance.listClothesMale ;
-				rpb = Resources.Load(PreMiddleClothes) as GameObject;
+				middlePrefab = Resources.Load(PreMiddleClothes) as GameObject;
 				break;
 			case 1:
 				items = ItemManager.Instance.listClothesFemale;
-				rpb = Resources.Load(PreMiddleClothes) as GameObject;
+				middlePrefab = Resources.Load(PreMiddleClothes) as GameObject;
 				break;
 			case 2:
 				items = ItemManager.Instance.listCharacter;
-				rpb = Resources.Load(PreMiddleClothes) as GameObject;
+				middlePrefab = Resources.Load(PreMiddleClothes) as GameObject;
 				break;
 			case 3:
 				items =ItemManager.Instance.listProp;
-				rpb = Resources.Load(PreMiddleProp) as GameObject;
+				middlePrefab = Resources.Load(PreMiddleProp) as GameObject;
 				break;
 			}
 			
 			int count = items.Count;
 			for (int i = 0; i < count; ++i) {
 				GameObject go = null;
-				bool condition = items[i].opened == 0 && (items[i].type == ItemType.FEMALE || items[i].type == ItemType.MALE);
-				if(condition) 
+				bool notOpened = items[i].opened == 0 && (items[i].type == ItemType.FEMALE || items[i].type == ItemType.MALE);
+				if(notOpened) 
 				{
 					go = GameObject.Instantiate(Resources.Load(PreNotOpen) as GameObject) as GameObject;	
 				} 
@@ -92,7 +92,7 @@ public class UIShopTableController : MonoBehaviour {
 
 					
 				//initialize middle part
-				if(condition) 
+				if(notOpened) 
 				{
 					
 					UISprite[] sprites = go.transform.GetComponentsInChildren<UISprite>();
@@ -114,7 +114,7 @@ public class UIShopTableController : MonoBehaviour {
 				} 
 				else 
 				{
-					GameObject middleGo = UnityEngine.Object.Instantiate(rpb) as GameObject;
+					GameObject middleGo = UnityEngine.Object.Instantiate(middlePrefab) as GameObject;
 					middleGo.transform.parent = go.GetComponentInChildren<UIShopCellNormalController>().containerMiddle.transform;
 					middleGo.transform.localScale = Vector3.one;
 					middleGo.transform.localPosition = Vector3.zero;
